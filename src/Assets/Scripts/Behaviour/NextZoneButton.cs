@@ -1,0 +1,8 @@
+using Assets.Scripts.Common;
+
+namespace Assets.Scripts.Behaviour
+{
+	public class NextZoneButton : GameButton
+	{
+	}
+}

@@ -1,0 +1,8 @@
+namespace Assets.Scripts.Common
+{
+    public enum EventType
+    {
+        Down,
+        Up
+    }
+}

@@ -1,0 +1,10 @@
+namespace Assets.Scripts.Common
+{
+    public enum PanelTweenPosition
+    {
+        Left,
+        Right,
+        Top,
+        Bottom,
+    }
+}

@@ -1,0 +1,10 @@
+namespace Assets.Scripts.Common
+{
+    public enum TweenDirection
+    {
+        Left,
+        Right,
+        Up,
+        Down
+    }
+}

@@ -1,0 +1,9 @@
+namespace Assets.Scripts.Common.Tweens
+{
+    public enum Axis
+    {
+        X,
+        Y,
+        Z,
+    }
+}

@@ -1,0 +1,42 @@
+using System;
+using Assets.Scripts.Common;
+using SimpleJSON;
+
+namespace Assets.Scripts.Data
+{
+    [Serializable]
+    public class MemoSkill
+    {
+        public string Id;
+
+        public ProtectedValue Level = 0;
+
+        private MemoSkill()
+        {
+        }
+
+        public MemoSkill(string id, long level)
+        {
+            this.Id = id;
+            this.Level = level;
+        }
+
+        public JSONNode ToJson()
+        {
+            JSONClass jSONClass = new JSONClass();
+            jSONClass.Add("Id", this.Id);
+            jSONClass.Add("Level", this.Level.ToJson());
+            return jSONClass;
+        }
+
+        public static MemoSkill FromJson(JSONNode json)
+        {
+            MemoSkill result = new MemoSkill
+            {
+                Id = json["Id"],
+                Level = ProtectedValue.FromJson(json["Level"])
+            };
+            return result;
+        }
+    }
+}

@@ -1,0 +1,62 @@
+using System.Collections.Generic;
+using System.Linq;
+using Assets.Scripts.Behaviour;
+using Assets.Scripts.Common;
+using Assets.Scripts.Data;
+using Assets.Scripts.Enums;
+using UnityEngine;
+
+namespace Assets.Scripts.Database
+{
+    public class HumanAnimations : SingleScript<HumanAnimations>
+    {
+        private static readonly Dictionary<List<ItemTag>, AnimationParamsCommon> Dict = new Dictionary<List<ItemTag>, AnimationParamsCommon>();
+
+        private static readonly Dictionary<List<ItemTag>, AnimationParamsCommon> DictDummy = new Dictionary<List<ItemTag>, AnimationParamsCommon>();
+
+        public void Awake()
+        {
+            AnimationParamsContainer[] componentsInChildren = base.GetComponentsInChildren<AnimationParamsContainer>();
+            AnimationParamsContainer[] array = componentsInChildren;
+            for (int i = 0; i < array.Length; i++)
+            {
+                AnimationParamsContainer animationParamsContainer = array[i];
+                if (animationParamsContainer.name.Contains("Dummy"))
+                {
+                    HumanAnimations.DictDummy.Add(animationParamsContainer.Tags, animationParamsContainer.Params);
+                }
+                else
+                {
+                    HumanAnimations.Dict.Add(animationParamsContainer.Tags, animationParamsContainer.Params);
+                }
+            }
+        }
+
+        public static AnimationParamsCommon Get(List<ItemTag> tags)
+        {
+            AnimationParamsCommon result = (tags != null) ? Dict.Single((KeyValuePair<List<ItemTag>, AnimationParamsCommon> i) => tags.All((ItemTag t) => i.Key.Contains(t))).Value : Dict.Single((KeyValuePair<List<ItemTag>, AnimationParamsCommon> i) => i.Key.Count == 0).Value;
+            return result;
+        }
+
+        public static AnimationParamsCommon GetDummy(List<ItemTag> tags)
+        {
+            AnimationParamsCommon result = (tags != null) ? DictDummy.Single((KeyValuePair<List<ItemTag>, AnimationParamsCommon> i) => tags.All((ItemTag t) => i.Key.Contains(t))).Value : DictDummy.Single((KeyValuePair<List<ItemTag>, AnimationParamsCommon> i) => i.Key.Count == 0).Value;
+            return result;
+        }
+
+        public static List<string> GetAllActions()
+        {
+            List<string> list = new List<string>();
+            foreach (AnimationParamsCommon current in Dict.Values.Union(DictDummy.Values))
+            {
+                list.Add(current.StandAction);
+                list.Add(current.MoveAction);
+                list.Add(current.AttackAction);
+                list.Add(current.AttackHitAction);
+                list.Add(current.DeathAction);
+            }
+            list.RemoveAll((string i) => string.IsNullOrEmpty(i));
+            return list;
+        }
+    }
+}

@@ -1,0 +1,77 @@
+using System;
+using System.Collections.Generic;
+using Assets.Scripts.Behaviour;
+using Assets.Scripts.Common;
+using Assets.Scripts.Data;
+using Assets.Scripts.Enums;
+using UnityEngine;
+
+namespace Assets.Scripts.Database
+{
+    public class Enemies : Script
+    {
+        public static readonly Dictionary<string, EnemyParams> Units = new Dictionary<string, EnemyParams>();
+
+        public void Start()
+        {
+            EnemyParamsContainer[] componentsInChildren = base.GetComponentsInChildren<EnemyParamsContainer>();
+            EnemyParamsContainer[] array = componentsInChildren;
+            for (int i = 0; i < array.Length; i++)
+            {
+                EnemyParamsContainer enemyParamsContainer = array[i];
+                EnemyParams enemyParams = enemyParamsContainer.EnemyParams;
+                enemyParams.Id = enemyParamsContainer.name;
+                if (enemyParams.AnimationParams.Path == "Auto")
+                {
+                    enemyParams.AnimationParams.Path = enemyParamsContainer.ResolvePath();
+                }
+                Enemies.Units.Add(enemyParams.Id, enemyParams);
+            }
+        }
+
+        public static EnemyParams GetParams(string id, int level)
+        {
+            if (!Enemies.Units.ContainsKey(id))
+            {
+                throw new Exception("Not found: " + id);
+            }
+            EnemyParams enemyParams = Enemies.Units[id].Clone();
+            if (enemyParams.Exp < 0)
+            {
+                enemyParams.Exp = enemyParams.Health + 10 * enemyParams.Protection;
+                if (enemyParams.AttackMin > 0)
+                {
+                    enemyParams.Exp += (int)(10f * (enemyParams.AttackMin + enemyParams.AttackMax) / enemyParams.AttackDelay);
+                    if (enemyParams.Range > 0)
+                    {
+                        enemyParams.Exp += (int)((float)1 * enemyParams.Exp);
+                    }
+                }
+                enemyParams.Exp += (int)((float)0 * (float)enemyParams.Exp * (float)enemyParams.Attributes.Count);
+            }
+            enemyParams.Level = level;
+            enemyParams.Health = Enemies.IncByLevel(enemyParams.Health, level, 0.2, 1);
+            enemyParams.AttackMin = Enemies.IncByLevel(enemyParams.AttackMin, level, 0.15, 0);
+            enemyParams.AttackMax = Enemies.IncByLevel(enemyParams.AttackMax, level, 0.15, 0);
+            enemyParams.Protection = Enemies.IncByLevel(enemyParams.Protection, level, 0.15, 0);
+            enemyParams.Exp = Enemies.IncByLevel(enemyParams.Exp, level, 0.2, 1);
+            enemyParams.GoldMin = Enemies.IncByLevel(enemyParams.GoldMin, level, 0.3, 0);
+            enemyParams.GoldMax = Enemies.IncByLevel(enemyParams.GoldMax, level, 0.3, 0);
+            foreach (EnemyAttribute current in enemyParams.Attributes)
+            {
+                EnemyAttributeId id2 = current.Id;
+                if (id2 != EnemyAttributeId.Blocking && id2 != EnemyAttributeId.CriticalChance && id2 != EnemyAttributeId.Evasion)
+                {
+                    current.Value = Enemies.IncByLevel(current.Value, level, 4.0, 0);
+                }
+            }
+            return enemyParams;
+        }
+
+        private static int IncByLevel(int value, int level, double inc, int demicals = 0)
+        {
+            value = (int)((double)value * Math.Pow(1.0 + inc, (double)(level - 1)));
+            return Extensions.ZeroRound(value, demicals);
+        }
+    }
+}

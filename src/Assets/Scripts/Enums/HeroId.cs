@@ -1,0 +1,11 @@
+namespace Assets.Scripts.Enums
+{
+    public enum HeroId
+    {
+        None,
+        StoneHead,
+        OakStump,
+        HawkEye,
+        BookWorm,
+    }
+}

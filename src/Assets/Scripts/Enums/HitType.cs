@@ -1,0 +1,11 @@
+namespace Assets.Scripts.Enums
+{
+    public enum HitType
+    {
+        Unknown,
+        Melee,
+        Arrow,
+        Magic,
+        Special
+    }
+}

@@ -1,0 +1,10 @@
+namespace Assets.Scripts.Enums
+{
+    public enum ProfessionId
+    {
+        None,
+        Warrior,
+        Scout,
+        Wizard
+    }
+}

@@ -1,0 +1,94 @@
+using System.Collections.Generic;
+using System.Linq;
+using Assets.Scripts.Behaviour;
+using Assets.Scripts.Common;
+using Assets.Scripts.Data;
+using Assets.Scripts.Database;
+using Assets.Scripts.Enums;
+using UnityEngine;
+
+namespace Assets.Scripts.Interface
+{
+  public abstract class ItemWorkspace: BaseInterface<ItemWorkspace>
+  {
+    public UILabel ItemName;
+    public UILabel ItemPrice;
+    public UILabel ItemParams;
+    public GameObject Selection;
+    public HeroDummy Dummy;
+    
+    protected MemoItem SelectedItem;
+
+    public abstract void Refresh();
+
+    protected void MoveItem(MemoItem item, ItemContainer from, ItemContainer to, bool auto = false)
+    {
+      var toItem = to.Items.SingleOrDefault(i => i.Id == item.Id && i.Mod == item.Mod);
+
+      if (toItem == null)
+      {
+        to.Items.Add(new MemoItem(item.Id, item.Mod.Int, 1));
+      }
+      else
+      {
+        toItem.Count++;
+      }
+
+      if (item.Count > 1)
+      {
+        item.Count--;
+      }
+      else
+      {
+        item.Count = 0;
+        from.Items.Remove(item);
+        
+        if (!auto)
+        {
+          Stop();
+        }
+      }
+
+      Refresh();
+      from.Refresh();
+      to.Refresh();
+    }
+
+    protected void Stop()
+    {
+      SelectedItem = null;
+      Selection.SetActive(false);
+    }
+
+    protected void RefreshDummy(MemoItem item, ItemParams itemParams)
+    {
+      var list = Profile.Instance.Equipped.Select(i => i.Id).ToList();
+
+      list.RemoveAll(i => Items.Get(i).Type == itemParams.Type);
+
+      switch (itemParams.Type)
+      {
+        case ItemType.Armor:
+        case ItemType.Helmet:
+          break;
+        case ItemType.Shield:
+          list.RemoveAll(i => Items.Get(i).Type == ItemType.Weapon && Items.Get(i).Tags.Contains(ItemTag.Weapon2H));
+          break;
+        case ItemType.Weapon:
+          if (itemParams.Tags.Contains(ItemTag.Weapon2H))
+          {
+            list.RemoveAll(i => Items.Get(i).Type == ItemType.Shield);
+          }
+          break;
+        default:
+          Dummy.Initialize();
+          return;
+      }
+      
+      list.Add(item.Id);
+      
+      Dummy.InitializeEquipment(list);
+      Dummy.Animation.PlayStand();
+    }
+  }
+}
