@@ -38,6 +38,7 @@ namespace Assets.Scripts.Interface
 		{
 			var selection = Panel.GetComponentsInChildren<SelectButton>().SingleOrDefault(i => i.Selected);
 			if (selection != null) selection.Release();
+			PentagramDummy.Instance.Cleanup();
 		}
 
 		public void LearnSkill()
@@ -91,6 +92,9 @@ namespace Assets.Scripts.Interface
 			Description.SetLocalizedText(pattern.Asign(name, skillLevel + 1, effect, skillPoints, skillPointsText, confirm, Profile.Instance.SkillPoints.Int));
 
 			_available = skillPoints <= Profile.Instance.SkillPoints.Int && !maximum;
+
+			PentagramDummy.Instance.Cleanup();
+			if (!_skill.Passive) PentagramDummy.Instance.Initialize(_skill.Pentagram, Profile.Instance.GetProfession() == ProfessionId.Wizard);
 		}
 
 		public void SelectTrial(Location trial)

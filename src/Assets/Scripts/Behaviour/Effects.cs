@@ -256,7 +256,7 @@ namespace Assets.Scripts.Behaviour
                         new Vector2(CRandom.GetRandom(-40, 40), CRandom.GetRandom(-30, 30)) / 500;
             projectiles.transform.localPosition = Vector3.zero;
             projectiles.Hit.transform.rotation = Quaternion.Euler(0, 0, CRandom.GetRandom(0, 360));
-            projectiles.InitializeBall(ShotAnimation, "bullet", scale: 4, speedUp: 1);
+            projectiles.InitializeBall(ShotAnimation, "bullet", size: 4, speedUp: 1);
             if (!hitParams.Miss && !hitParams.Evade)
             {
                 projectiles.InitializeHit(ShotAnimation, hitParams.Critical ? "CharLevel.25.hit.0" : "hit.0", hitParams.Critical ? 3 : 2, 2);
@@ -273,7 +273,7 @@ namespace Assets.Scripts.Behaviour
                         CRandom.GetRandom(-60, 60));
             projectiles.transform.localPosition = Vector3.zero;
             projectiles.Hit.transform.rotation = Quaternion.Euler(0, 0, CRandom.GetRandom(0, 360));
-            projectiles.InitializeBall(ShotAnimation, "bullet", scale: 4, speedUp: 1);
+            projectiles.InitializeBall(ShotAnimation, "bullet", size: 4, speedUp: 1);
             projectiles.InitializeHit(ShotAnimation, "hit.0", 2, 2);
             projectiles.Animate(hero, enemy, 3000, callback);
         }
@@ -286,10 +286,10 @@ namespace Assets.Scripts.Behaviour
             var enemy = new Vector2(Constants.EnemyPosition.x + CRandom.GetRandom(-40, 40), 80);
             projectiles.transform.localPosition = Vector3.zero;
             projectiles.Hit.transform.rotation = Quaternion.Euler(0, 0, CRandom.GetRandom(0, 360));
-            projectiles.InitializeCast(path, "effect", scale: 2, speedUp: 1);
+            projectiles.InitializeCast(path, "effect", size: 2, speedUp: 1);
             if (!hitParams.Miss && !hitParams.Evade)
             {
-                projectiles.InitializeHit(path, "hit.0", scale: 1.5f, speedUp: 1);
+                projectiles.InitializeHit(path, "hit.0", size: 1.5f, speedUp: 1);
                 var transform = hitParams.Target.transform;
                 var position = hitParams.Target.Nodes[UIWidget.Pivot.Center];
                 projectiles.Animate(hero, enemy, 2000, () => { callback.Invoke(); CreateDamageParticles(transform, position); AudioPlayer.PlayEffect(AudioPlayer.PowerSkills); });
@@ -355,7 +355,7 @@ namespace Assets.Scripts.Behaviour
             projectiles.InitializeCast(path, "effect", 2, 1);
             if (!hitParams.Miss && !hitParams.Evade)
             {
-                projectiles.InitializeHit(path, "hit.0", scale: 2, speedUp: 1);
+                projectiles.InitializeHit(path, "hit.0", size: 2, speedUp: 1);
                 var transform = hitParams.Target.transform;
                 var position = hitParams.Target.Nodes[UIWidget.Pivot.Center];
                 projectiles.Animate(hero, enemy, 2000, () => { callback.Invoke(); CreateDamageParticles(transform, position); AudioPlayer.PlayEffect(AudioPlayer.PowerSkills); });

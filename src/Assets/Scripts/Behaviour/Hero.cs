@@ -6,7 +6,7 @@ using Assets.Scripts.Common;
 using Assets.Scripts.Data;
 using Assets.Scripts.Database;
 using Assets.Scripts.Enums;
-using Assets.Scripts.Interface.UI;
+using static Assets.Scripts.Interface.UI;
 using UnityEngine;
 
 namespace Assets.Scripts.Behaviour
@@ -306,7 +306,7 @@ namespace Assets.Scripts.Behaviour
             var hitParams = new HitParams();
             hitParams.Attacker = this;
             hitParams.Target = target;
-            hitParams.HitType = (Params.Attributes[AttributeId.Range] > 0) ? HitType.Shot : HitType.Strike;
+            hitParams.HitType = (Params.Attributes[AttributeId.Range] > 0) ? HitType.Arrow : HitType.Melee;
             hitParams.Miss = Missed();
             hitParams.Evade = target.Evaded();
 

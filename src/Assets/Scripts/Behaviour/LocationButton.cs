@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using Assets.Scripts.Common;
 using Assets.Scripts.Data;
-using Assets.Scripts.Interface.UI;
+using static Assets.Scripts.Interface.UI;
 using UnityEngine;
 
 namespace Assets.Scripts.Behaviour

@@ -1,6 +1,6 @@
 using Assets.Scripts.Common;
 using Assets.Scripts.Data;
-using Assets.Scripts.Interface.UI;
+using static Assets.Scripts.Interface.UI;
 using UnityEngine;
 
 namespace Assets.Scripts.Behaviour

@@ -1,5 +1,5 @@
 using Assets.Scripts.Common;
-using Assets.Scripts.Interface.UI;
+using static Assets.Scripts.Interface.UI;
 using UnityEngine;
 
 namespace Assets.Scripts.Behaviour

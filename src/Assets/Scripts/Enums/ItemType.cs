@@ -4,6 +4,8 @@ namespace Assets.Scripts.Enums
 {
     public enum ItemType
     {
+        None = -1,
+
         [Description("Валюта")]
         Currency, // Валюта (Золото)
 

@@ -4,7 +4,7 @@ using System.Linq;
 using Assets.Scripts.Common;
 using Assets.Scripts.Data;
 using Assets.Scripts.Enums;
-using Assets.Scripts.Interface.UI;
+using static Assets.Scripts.Interface.UI;
 using UnityEngine;
 using ParticleSystem = UnityEngine.ParticleSystem;
 
@@ -142,7 +142,7 @@ namespace Assets.Scripts.Behaviour
                     {
                         Attacker = this,
                         Target = Target,
-                        HitType = Params.Range > 0 ? HitType.EnemyRange : HitType.Enemy,
+                        HitType = Params.Range > 0 ? HitType.Arrow : HitType.Melee,
                         Miss = Missed(),
                         Evade = Target.Evaded(),
                         Block = Target.Blocked(out int block),

@@ -7,7 +7,6 @@ using Assets.Scripts.Database;
 using Assets.Scripts.Behaviour;
 using Assets.Scripts.Data;
 using Assets.Scripts.Enums;
-using Assets.Scripts.UI;
 using UnityEngine;
 
 namespace Assets.Scripts.Interface
@@ -95,6 +94,8 @@ namespace Assets.Scripts.Interface
       Background.transform.localPosition = new Vector3(Location.BackgroundOffset, 0);
 
       InitializePanels();
+
+      Pentagram.Initialize(Profile.Instance.GetProfession() == ProfessionId.Wizard);
 
       ExpProgress.Reset();
 
@@ -405,7 +406,7 @@ namespace Assets.Scripts.Interface
       {
         if (!Location.Dialog.Id.IsNull() && Location.Dialog.PreBoss && !_resume)
         {
-          Navigator.OpenDialog();
+          UI.Navigator.OpenDialog();
 
           TaskScheduler.Kill(Id);
         }
@@ -425,7 +426,7 @@ namespace Assets.Scripts.Interface
       {
         if (!Location.Dialog.Id.IsNull() && !Location.Dialog.PreBoss && !_resume)
         {
-          Navigator.OpenDialog();
+          UI.Navigator.OpenDialog();
 
           TaskScheduler.Kill(Id);
         }

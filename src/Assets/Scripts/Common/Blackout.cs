@@ -1,0 +1,35 @@
+using UnityEngine;
+
+namespace Assets.Scripts.Common
+{
+	/// <summary>
+	/// A dark panel that fades in and out while the screens change
+	/// </summary>
+	public class Blackout : Script
+	{
+		#region Fields
+
+		public GameObject Panel;
+
+		public float Delay = 0.4f;
+
+		#endregion
+
+		#region Public Methods and Operators
+
+		public void Open()
+		{
+			TaskScheduler.Kill(Id);
+			Panel.SetActive(true);
+			TweenAlpha.Begin(Panel, Delay, 1);
+		}
+
+		public void Close()
+		{
+			TweenAlpha.Begin(Panel, Delay, 0);
+			TaskScheduler.CreateTask(() => Panel.SetActive(false), Id, Delay);
+		}
+
+		#endregion
+	}
+}
