@@ -60,6 +60,7 @@ namespace Host
                     for (var i = 0; i < (args.Length > 2 ? int.Parse(args[2]) : 1); i++)
                     {
                         Pointer(new Vector2(Number(args[0]), Number(args[1])), true);
+                        Pointer(new Vector2(Number(args[0]), Number(args[1])), true);
                         Pointer(new Vector2(Number(args[0]), Number(args[1])), false);
                     }
 
@@ -67,7 +68,7 @@ namespace Host
                 case "draw":
                     return Draw(args);
                 case "hover":
-                    var target = Find<Component>(i => i.name == args[0]);
+                    var target = (Component) Find<DropButtonBase>(i => i.name == args[0] && i.enabled) ?? Find<Transform>(i => i.name == args[0]);
 
                     if (target == null)
                     {
@@ -161,13 +162,13 @@ namespace Host
                 positions.Add(ToScreen(node.transform.position));
             }
 
-            for (var i = 0; i < positions.Count; i++)
+            foreach (var position in positions.Prepend(positions[0]))
             {
-                Pointer(positions[i], true);
+                Pointer(position, true);
             }
 
             Pointer(positions.Last(), false);
-            Frames(3);
+            Frames(4);
 
             return null;
         }
@@ -311,7 +312,7 @@ namespace Host
             {
                 var pattern = (List<int>) typeof(PentagramDummy).GetField("Input", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
 
-                text.AppendLine(pattern.Count == 0 ? string.Empty : "  pattern to draw: " + string.Join(" ", pattern));
+                text.Append(pattern.Count == 0 ? string.Empty : "  pattern to draw: " + string.Join(" ", pattern) + "\n");
                 return true;
             }
 
@@ -327,18 +328,25 @@ namespace Host
                 return true;
             }
 
+            if (node.transform.parent.GetComponent<Equipment>() != null && node.GetComponentInChildren<BagItemButton>() == null)
+            {
+                text.AppendLine($"  {node.name}: empty");
+                return true;
+            }
+
             var button = node.GetComponent<GameButton>();
 
             if (button != null)
             {
                 var name = ButtonName(button);
                 var item = button as BagItemButton;
-                var caption = item != null ? (item.Item.Count > 1 ? "x" + item.Item.Count.Long : null) : button.Text == null ? null : button.Text.text;
+                var caption = item != null ? (button.GetComponentInParent<Bag>() == null ? item.Item.Id : item.Item.Count > 1 ? "x" + item.Item.Count.Long : null) : button.Text == null ? null : button.Text.text;
                 var level = node.GetComponent<SkillButton>();
 
                 text.Append($"  [{name}]");
-                text.Append(caption == null || caption == name ? string.Empty : " " + Flat(caption));
+                text.Append(string.IsNullOrEmpty(caption) || caption == name ? string.Empty : " " + Flat(caption));
                 text.Append(level == null || level.Level.text == null ? string.Empty : " " + level.Level.text);
+                text.Append(node.GetComponent<PathNode>()?.From == null ? string.Empty : " (path from " + node.GetComponent<PathNode>().From.name + ")");
                 text.Append(!button.Enabled ? " (disabled)" : string.Empty);
                 text.AppendLine(button is SelectButton && ((SelectButton) button).Selected ? " (selected)" : string.Empty);
                 return true;

@@ -423,6 +423,7 @@ namespace Host
             settings.EffectsButton = Button("Effects", panel, 0, 100, settings, "TweenEffects");
             settings.MusicButton = Button("Music", panel, 0, 0, settings, "TweenMusic");
             Button("Apply", panel, 0, -200, settings, "Apply");
+            Button("Back", panel, -300, -400, navigator, "Back");
         }
 
         private static void BuildMap(Transform root, Navigator navigator)

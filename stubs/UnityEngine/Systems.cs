@@ -191,7 +191,11 @@ public class AudioSource : Behaviour
     bool _playing;
     double _start;
 
-    public float volume { get => _volume; set => _volume = Mathf.Clamp01(value); }
+    public float volume
+    {
+        get => _volume;
+        set { var v = Mathf.Clamp01(value); if (v != _volume) EngineLog.Add($"volume {name}: {Mathf.RoundToInt(100 * v)}%"); _volume = v; }
+    }
     public bool isPlaying => _playing && clip != null && (loop || Time._unscaled - _start < clip.length);
 
     public void Play()

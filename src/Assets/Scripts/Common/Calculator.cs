@@ -90,7 +90,7 @@ namespace Assets.Scripts.Common
 
 		private static List<ItemParams> GetEquippedItems()
 		{
-			return Profile.Instance.Equipped.Select(i => Items.Get(i)).Where(i => i.Type != ItemType.Potion).ToList();
+			return Profile.Instance.Equipped.SelectMany(i => Enumerable.Repeat(Items.Get(i), i.Count.Int)).Where(i => i.Type != ItemType.Potion).ToList();
 		}
 
 		/// <summary>
