@@ -265,7 +265,7 @@ namespace Host
 
             if (hero != null && hero.Params != null && !(hero is HeroDummy))
             {
-                text.AppendLine($"  hero: health {hero.Health}/{hero.HealthMax}, energy {hero.Energy}/{hero.EnergyMax} at {Position(hero.Nodes[UIWidget.Pivot.Center])}{Effects(hero)}");
+                text.AppendLine($"  hero: health {Math.Max(0, hero.Health)}/{hero.HealthMax}, energy {hero.Energy}/{hero.EnergyMax} at {Position(hero.Nodes[UIWidget.Pivot.Center])}{Effects(hero)}");
                 return true;
             }
 
@@ -346,6 +346,7 @@ namespace Host
                 text.Append($"  [{name}]");
                 text.Append(string.IsNullOrEmpty(caption) || caption == name ? string.Empty : " " + Flat(caption));
                 text.Append(level == null || level.Level.text == null ? string.Empty : " " + level.Level.text);
+                text.Append(item == null && node.GetComponent<UITexture>()?.mainTexture != null ? " " + node.GetComponent<UITexture>().mainTexture.name : string.Empty);
                 text.Append(node.GetComponent<PathNode>()?.From == null ? string.Empty : " (path from " + node.GetComponent<PathNode>().From.name + ")");
                 text.Append(!button.Enabled ? " (disabled)" : string.Empty);
                 text.AppendLine(button is SelectButton && ((SelectButton) button).Selected ? " (selected)" : string.Empty);
@@ -364,7 +365,9 @@ namespace Host
 
             if (label != null && label.enabled && !string.IsNullOrEmpty(label.text))
             {
-                text.AppendLine($"  {node.name}: {Flat(label.text)}");
+                var speaker = node.transform.root.GetComponentsInChildren<Unit>().FirstOrDefault(i => i.Nodes.ContainsKey(UIWidget.Pivot.Top) && Vector2.Distance(i.Nodes[UIWidget.Pivot.Top], node.transform.position) < 0.001f);
+
+                text.AppendLine($"  {node.name}: {Flat(label.text)}{(speaker == null ? string.Empty : " (over " + ((speaker as Enemy)?.Params.Id ?? speaker.name) + ")")}");
             }
 
             return false;

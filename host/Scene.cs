@@ -520,7 +520,7 @@ namespace Host
             battle.ExpProgress = Bar("ExpProgress", panel, -450, 420);
             battle.PotionButtons = Enumerable.Range(1, 3).Select(i =>
             {
-                var button = Button("Potion" + i, panel, -750 + 100 * i, -450, battle, "DrinkPotion", "Potion");
+                var button = Button("Potion" + i, panel, -750 + 100 * i, -450, battle, "DrinkPotion", string.Empty);
 
                 button.gameObject.AddComponent<UITexture>();
 

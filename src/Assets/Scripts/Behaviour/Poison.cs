@@ -28,6 +28,7 @@ namespace Assets.Scripts.Behaviour
 				}
 				else
 				{
+					Interface.UI.Battle.MonsterKilled(Target.Get<Enemy>(), false, -Target.Health);
 					Destroy(this);
 				}
 			}
