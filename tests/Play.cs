@@ -76,6 +76,53 @@ namespace Tests
         }
 
         /// <summary>
+        /// New saves holding one hero: a new StoneHead with the given fields of the profile replaced (JSON values)
+        /// </summary>
+        public static string Hero(params string[] fields)
+        {
+            var profile = System.Text.Json.Nodes.JsonNode.Parse(
+                "{\"HeroId\":1,\"Profession\":0,\"Level\":1,\"Exp\":0,\"SkillPoints\":0,\"LastZone\":0,\"LastLocation\":\"Village.1\",\"AdsTime\":0," +
+                "\"Characteristics\":{\"Constitution\":15,\"Concentration\":10,\"Strength\":10,\"Dexterity\":5,\"Intelligence\":5}," +
+                "\"Equipped\":" + Items("FamilySword", "WoodenShield", "PeasantClothing", "JunoGloves") + ",\"Items\":[{\"Id\":\"Gold\",\"Mod\":0,\"Count\":100}]," +
+                "\"Skills\":[],\"ClearedLocations\":[],\"Tags\":[]}");
+
+            foreach (var field in fields)
+            {
+                var split = field.IndexOf('=');
+
+                profile[field.Substring(0, split)] = System.Text.Json.Nodes.JsonNode.Parse(field.Substring(split + 1));
+            }
+
+            var saves = NewSaves();
+            var prefs = new System.Text.Json.Nodes.JsonObject
+            {
+                ["Strings"] = new System.Text.Json.Nodes.JsonObject { ["Profiles"] = "1", ["Profile.1"] = profile.ToJsonString() }
+            };
+
+            File.WriteAllText(Path.Combine(saves, "PlayerPrefs.json"), prefs.ToJsonString());
+
+            return saves;
+        }
+
+        /// <summary>
+        /// A JSON list of items, one of each ("Id" or "Id*count")
+        /// </summary>
+        public static string Items(params string[] items)
+        {
+            return "[" + string.Join(",", items.Select(i => i.Split('*')).Select(i => $"{{\"Id\":\"{i[0]}\",\"Mod\":0,\"Count\":{(i.Length > 1 ? i[1] : "1")}}}")) + "]";
+        }
+
+        /// <summary>
+        /// The locations up to this one, as a JSON list
+        /// </summary>
+        public static string Cleared(string last)
+        {
+            var all = new[] { "Village.1", "Village.2", "Village.3", "RoyalForest.1", "RoyalForest.2", "RoyalForest.3", "RoyalForest.4", "RoyalForest.5", "RoyalForest.6", "Swamp.1", "Swamp.2", "Swamp.3", "Swamp.4", "Swamp.5", "DarkForest.1", "DarkForest.2", "DarkForest.3", "DarkForest.4", "DarkForest.5" };
+
+            return "[" + string.Join(",", all.Take(Array.IndexOf(all, last) + 1).Select(i => "\"" + i + "\"")) + "]";
+        }
+
+        /// <summary>
         /// A text kept in the saves (PlayerPrefs)
         /// </summary>
         public static string Pref(string saves, string key)
