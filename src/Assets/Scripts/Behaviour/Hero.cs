@@ -532,7 +532,7 @@ namespace Assets.Scripts.Behaviour
                             EndTime = Time.time + time,
                             Attributes = new Dictionary<SkillAttributeId, int>
                             {
-                                {SkillAttributeId.IncEvasion, skillParams.GetAttribute(SkillAttributeId.IncDefense, level)}
+                                {SkillAttributeId.IncDefense, skillParams.GetAttribute(SkillAttributeId.IncDefense, level)}
                             }
                         };
                         ActiveEffects.Add(activeEffect.Id, activeEffect);
