@@ -33,7 +33,7 @@ namespace Tests
             Assert.Contains("enemy BanditChief (level 4): health 3110/3110", Play.Last(output));
             Assert.Matches(@"hero: health 19\d\d/2000", Play.Last(output));
 
-            output = Play.Host(Strong("DarkForest.5", 3, "DarkForest.4"), Battle(30, "click Next", "click Next", "click Next", "click Next", "click End", "click Inventory"));
+            output = Play.Host(Strong("DarkForest.5", 3, "DarkForest.4"), Battle(34, "click Next", "click Next", "click Next", "click Next", "click End", "click Inventory"));
 
             Assert.Contains("Message: You defeated the Dark Lord! The forest is free at last. (over Ariel)", output);
             Assert.Contains("Message: Thank you, Ariel. I will wear it with honour. (over Hero)\n  [End]", output);
