@@ -16,7 +16,24 @@ namespace Tests
         /// <summary>
         /// The one scene of this process, built by the host's own code (the game keeps static state, as under Unity)
         /// </summary>
-        public static Game Scene => _game ??= new Game(NewSaves(), 1);
+        public static Game Scene
+        {
+            get
+            {
+                if (_game == null)
+                {
+                    _game = new Game(NewSaves(), 1);
+                    FirstScreen = _game.Run("screen");
+                }
+
+                return _game;
+            }
+        }
+
+        /// <summary>
+        /// What the scene showed when it started
+        /// </summary>
+        public static string FirstScreen { get; private set; }
 
         public static string NewSaves()
         {

@@ -2,12 +2,15 @@ using Xunit;
 
 namespace Tests
 {
+    [Collection("Scene")]
     public class StartTests
     {
         [Fact]
         public void TheSceneOpensAtTheMenuWithItsButtons()
         {
-            var screen = Play.Scene.Run("screen");
+            _ = Play.Scene;
+
+            var screen = Play.FirstScreen;
 
             Assert.StartsWith("== Menu ==", screen);
             Assert.Contains("[Continue]", screen);
