@@ -9,18 +9,11 @@ namespace Tests
     /// </summary>
     public class BattleJobsTests
     {
-        private static string[] Battle(int rounds, params string[] then)
-        {
-            var taps = Enumerable.Repeat(new[] { "tap 300 -225 10", "wait 1" }, rounds).SelectMany(i => i);
-
-            return new[] { "click Continue", "click Enter", "wait 8", "click Start" }.Concat(taps).Concat(then).ToArray();
-        }
-
         [Fact]
         public void TapsFightTheWavesOfTheLocationUntilItIsCleared()
         {
             var saves = Play.Hero();
-            var output = Play.Host(saves, Battle(30, "click Continue"));
+            var output = Play.Host(saves, Play.Battle(30, 10, "click Continue"));
             var enemies = Regex.Matches(output, @"enemy (\w+) \(level").Select(i => i.Groups[1].Value).ToList();
             var waves = enemies.Where((enemy, i) => i == 0 || enemies[i - 1] != enemy).ToList();
 
@@ -37,7 +30,7 @@ namespace Tests
         public void KillsGiveExpLevelsCoinsAndTheFirstClearAGem()
         {
             var saves = Play.Hero("HeroId=3", "Equipped=" + Play.Items("FamilyBow", "HunterTunic", "JunoGloves"), "Characteristics={\"Constitution\":10,\"Concentration\":10,\"Strength\":5,\"Dexterity\":15,\"Intelligence\":5}");
-            var output = Play.Host(saves, Battle(25, "hover Coin", "hover Coin", "hover Ring", "click Continue"));
+            var output = Play.Host(saves, Play.Battle(25, 10, "hover Coin", "hover Coin", "hover Ring", "click Continue"));
 
             Assert.Contains("hero: health 100/100, energy 100/100 at (-550, -200)", output);
             Assert.Contains("> sound: ArrowShot", output);

@@ -14,17 +14,10 @@ namespace Tests
                 "Equipped=" + Play.Items("Claymore", "PlateArmor", "JunoGloves"), "LastLocation=\"" + location + "\"", "LastZone=" + zone, "ClearedLocations=" + Play.Cleared(cleared));
         }
 
-        private static string[] Battle(int rounds, params string[] then)
-        {
-            var taps = Enumerable.Repeat(new[] { "tap 300 -225 5", "wait 1" }, rounds).SelectMany(i => i);
-
-            return new[] { "click Continue", "click Enter", "wait 8", "click Start" }.Concat(taps).Concat(then).ToArray();
-        }
-
         [Fact]
         public void DialogsBeforeTheBossResumeTheBattleAndAfterItCompleteIt()
         {
-            var output = Play.Host(Strong("Village.3", 0, "RoyalForest.1"), Battle(12, "click Next", "click Next", "click Next", "click End"));
+            var output = Play.Host(Strong("Village.3", 0, "RoyalForest.1"), Play.Battle(12, 5, "click Next", "click Next", "click Next", "click End"));
             var dialog = output.Substring(output.IndexOf("== Dialog =="));
 
             Assert.Contains("BanditChief stands at (300, -325)", dialog);
@@ -33,7 +26,7 @@ namespace Tests
             Assert.Contains("enemy BanditChief (level 4): health 3110/3110", Play.Last(output));
             Assert.Matches(@"hero: health 19\d\d/2000", Play.Last(output));
 
-            output = Play.Host(Strong("DarkForest.5", 3, "DarkForest.4"), Battle(34, "click Next", "click Next", "click Next", "click Next", "click End", "click Inventory"));
+            output = Play.Host(Strong("DarkForest.5", 3, "DarkForest.4"), Play.Battle(34, 5, "click Next", "click Next", "click Next", "click Next", "click End", "click Inventory"));
 
             Assert.Contains("Message: You defeated the Dark Lord! The forest is free at last. (over Ariel)", output);
             Assert.Contains("Message: Thank you, Ariel. I will wear it with honour. (over Hero)\n  [End]", output);
@@ -48,20 +41,20 @@ namespace Tests
         {
             var saves = Strong("RoyalForest.2", 1, "RoyalForest.1");
             var talk = new[] { "click Next", "click Next", "click Next" };
-            var output = Play.Host(saves, Battle(16, talk.Concat(new[] { "click No", "click End" }).ToArray()));
+            var output = Play.Host(saves, Play.Battle(16, 5, talk.Concat(new[] { "click No", "click End" }).ToArray()));
 
             Assert.Contains("[Yes]\n  [No]", output.Substring(output.LastIndexOf("$ click Next")));
             Assert.Contains("Message: Pity. Well, good luck", Play.After(output, "click No"));
             Assert.Contains("enemy Tusker", Play.Last(output));
 
-            output = Play.Host(saves, Battle(16, talk.Concat(new[] { "click Yes", "pause 5", "click End", "click Pause", "click Leave" }).ToArray()));
+            output = Play.Host(saves, Play.Battle(16, 5, talk.Concat(new[] { "click Yes", "pause 5", "click End", "click Pause", "click Leave" }).ToArray()));
 
             Assert.Contains("> url: https://play.google.com/store/apps/details?id=YOUR_APP_ID", Play.After(output, "click Yes"));
             Assert.Contains("Message: Thank you, friend! Here, take my old Traveler's Ring.", Play.After(output, "pause 5"));
             Assert.Contains("TravelerRing", Play.Pref(saves, "Profile.1"));
             Assert.Contains("\"Tags\":[\"Feedback\"]", Play.Pref(saves, "Profile.1"));
 
-            output = Play.Host(saves, Battle(16, talk.Concat(new[] { "click Yes", "pause 5" }).ToArray()));
+            output = Play.Host(saves, Play.Battle(16, 5, talk.Concat(new[] { "click Yes", "pause 5" }).ToArray()));
 
             Assert.Contains("Message: I have nothing more to give you", Play.Last(output));
         }

@@ -74,6 +74,16 @@ namespace Tests
         }
 
         /// <summary>
+        /// The commands of a battle at the last location: rounds of taps at the enemies, a second apart, then the others
+        /// </summary>
+        public static string[] Battle(int rounds, int taps, params string[] then)
+        {
+            var tapping = Enumerable.Repeat(new[] { "tap 300 -225 " + taps, "wait 1" }, rounds).SelectMany(i => i);
+
+            return new[] { "click Continue", "click Enter", "wait 8", "click Start" }.Concat(tapping).Concat(then).ToArray();
+        }
+
+        /// <summary>
         /// What the screen showed after the last command
         /// </summary>
         public static string Last(string output)

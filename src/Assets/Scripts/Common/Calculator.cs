@@ -33,9 +33,20 @@ namespace Assets.Scripts.Common
 			// Damage
 			float damage = 100 + (ranged ? GetSkillAttribute(SkillAttributeId.IncArchery) : GetSkillAttribute(SkillAttributeId.IncMelee));
 
-			if (tags.Contains(ItemTag.Weapon1H)) damage += GetSkillAttribute(SkillAttributeId.IncMelee1H);
-			if (tags.Contains(ItemTag.Weapon2H) && !ranged) damage += GetSkillAttribute(SkillAttributeId.IncMelee2H);
-			if (tags.Contains(ItemTag.Dagger)) damage += GetSkillAttribute(SkillAttributeId.IncDaggerDamage);
+			if (tags.Contains(ItemTag.Weapon1H))
+			{
+				damage += GetSkillAttribute(SkillAttributeId.IncMelee1H);
+			}
+
+			if (tags.Contains(ItemTag.Weapon2H) && !ranged)
+			{
+				damage += GetSkillAttribute(SkillAttributeId.IncMelee2H);
+			}
+
+			if (tags.Contains(ItemTag.Dagger))
+			{
+				damage += GetSkillAttribute(SkillAttributeId.IncDaggerDamage);
+			}
 
 			damage = damage / 100 * (1 + (ranged ? characteristics.Dexterity : magic ? characteristics.Intelligence : characteristics.Strength).Float / 50);
 			attributes[AttributeId.DamageMin] = Math.Max(1, (int) (attributes[AttributeId.DamageMin] * damage));
@@ -45,8 +56,15 @@ namespace Assets.Scripts.Common
 			var armor = items.SingleOrDefault(i => i.Type == ItemType.Armor);
 			var protection = (float) attributes[AttributeId.Protection];
 
-			if (armor != null && armor.Tags.Contains(ItemTag.Heavy)) protection += armor.GetAttribute(AttributeId.Protection) * GetSkillAttribute(SkillAttributeId.IncHeavyArmor) / 100f;
-			if (armor != null && armor.Tags.Contains(ItemTag.Light)) protection += armor.GetAttribute(AttributeId.Protection) * GetSkillAttribute(SkillAttributeId.IncLightArmor) / 100f;
+			if (armor != null && armor.Tags.Contains(ItemTag.Heavy))
+			{
+				protection += armor.GetAttribute(AttributeId.Protection) * GetSkillAttribute(SkillAttributeId.IncHeavyArmor) / 100f;
+			}
+
+			if (armor != null && armor.Tags.Contains(ItemTag.Light))
+			{
+				protection += armor.GetAttribute(AttributeId.Protection) * GetSkillAttribute(SkillAttributeId.IncLightArmor) / 100f;
+			}
 
 			attributes[AttributeId.Protection] = (int) (protection * (1 + GetSkillAttribute(SkillAttributeId.IncDefense) / 100f));
 			attributes[AttributeId.ShieldBlock] = (int) (attributes[AttributeId.ShieldBlock] * (1 + GetSkillAttribute(SkillAttributeId.IncShieldBlock) / 100f));
