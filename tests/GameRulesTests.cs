@@ -61,6 +61,21 @@ namespace Tests
         }
 
         [Fact]
+        public void EveryShippedLocationHasItsMonstersAndABoss()
+        {
+            _ = Play.Scene;
+
+            var buttons = Camera.main.GetComponentsInChildren<LocationButton>(true);
+
+            Assert.Equal(19, buttons.Length);
+
+            foreach (var button in buttons)
+            {
+                button.OnEnable();
+            }
+        }
+
+        [Fact]
         public void EnemiesGrowWithTheirLevelAndItemsWithTheirMod()
         {
             _ = Play.Scene;
@@ -134,7 +149,7 @@ namespace Tests
             var profile = Profile.Instance;
 
             Assert.Equal(7, profile.Level.Int);
-            Assert.Equal(1234.5, profile.Exp.Double);
+            Assert.Equal(1234.5f, profile.Exp.Float);
             Assert.Equal("Swamp.2", profile.LastLocation.String);
             Assert.Equal(new DateTime(2026, 12, 10, 17, 0, 0), profile.AdsTime.DateTime);
             Assert.Equal(123456789112L, profile.Items.Single(i => i.Id == "Gold").Count.Long);

@@ -59,11 +59,6 @@ namespace Assets.Scripts.Common
 			get { return (float) Number; }
 		}
 
-		public double Double
-		{
-			get { return Number; }
-		}
-
 		public string String
 		{
 			get { return _text == null ? Number.ToString(CultureInfo.InvariantCulture) : new string(_text.Select(i => (char) (i ^ _mask)).ToArray()); }
