@@ -178,13 +178,13 @@ namespace Host
         private static IEnumerable<Component> OpenScreens()
         {
             return Scene.UIRoot.GetComponentsInChildren<Script>()
-                .Where(i => i.GetType().GetField("Panel") != null && ((GameObject) i.GetType().GetField("Panel").GetValue(i)).activeSelf);
+                .Where(i => Scene.Panel(i)?.activeSelf == true);
         }
 
         private static T Find<T>(Func<T, bool> match) where T : Component
         {
             return OpenScreens()
-                .SelectMany(i => ((GameObject) i.GetType().GetField("Panel").GetValue(i)).GetComponentsInChildren<T>())
+                .SelectMany(i => Scene.Panel(i).GetComponentsInChildren<T>())
                 .FirstOrDefault(match);
         }
 
@@ -227,7 +227,7 @@ namespace Host
             foreach (var screen in OpenScreens())
             {
                 text.AppendLine("== " + screen.GetType().Name + " ==");
-                Print(((GameObject) screen.GetType().GetField("Panel").GetValue(screen)).transform, text);
+                Print(Scene.Panel(screen).transform, text);
             }
 
             foreach (var line in EngineLog.Take())

@@ -116,9 +116,12 @@ namespace Host
             return screen;
         }
 
-        private static GameObject Panel(Component screen)
+        /// <summary>
+        /// The panel of a screen (an interface), null for other components
+        /// </summary>
+        public static GameObject Panel(Component screen)
         {
-            return (GameObject) screen.GetType().GetField("Panel").GetValue(screen);
+            return (GameObject) screen.GetType().GetField("Panel")?.GetValue(screen);
         }
 
         private static MapleAnimation Part<T>(string name, Transform parent, int depth) where T : MapleAnimation

@@ -19,6 +19,8 @@ namespace Assets.Scripts.Database
 
                 itemParams.Id = container.name;
 
+                var path = container.ResolvePath();
+
                 if (itemParams.Name == "Auto")
                 {
                     itemParams.Name = Localization.Get(string.Format("%Items.{0}%", itemParams.Id));
@@ -26,12 +28,12 @@ namespace Assets.Scripts.Database
 
                 if (itemParams.Path == "Auto")
                 {
-                    itemParams.Path = string.Format("Animation/Items/{0}/", container.ResolvePath());
+                    itemParams.Path = string.Format("Animation/Items/{0}/", path);
                 }
 
                 if (itemParams.Icon == null)
                 {
-                    itemParams.Icon = Resources.Load<Texture>("ItemIcons/" + container.ResolvePath());
+                    itemParams.Icon = Resources.Load<Texture>("ItemIcons/" + path);
                 }
 
                 Dict.Add(itemParams.Id, itemParams);
