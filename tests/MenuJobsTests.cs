@@ -1,3 +1,4 @@
+using System.Linq;
 using Xunit;
 
 namespace Tests
@@ -109,6 +110,14 @@ namespace Tests
             Assert.Equal(5, output.Split("== Menu ==").Length - 1);
             Assert.EndsWith("> quit\n", output);
             Assert.Contains("\"LastLocation\":\"Village.1\"", Play.Pref(saves, "Profile.1"));
+
+            var round = new[] { "click Inventory", "click Back", "click Characteristics", "click Back", "click GameShop", "click Back",
+                "click Enter", "wait 8", "click Start", "click Pause", "click Leave", "click Back", "click Settings", "click Back", "click Continue" };
+            var screens = "Inventory Map Characteristics Map Shop Map Loading Loading Battle Battle Map Menu Settings Menu Map";
+            var steps = Play.Host(saves, new[] { "click Continue" }.Concat(Enumerable.Repeat(round, 3).SelectMany(i => i)).ToArray()).Split("\n$ ");
+
+            Assert.Equal("Map " + string.Join(" ", Enumerable.Repeat(screens, 3)), string.Join(" ", steps.Skip(1).Select(i => i.Split("\n== ")[1].Split(" ==")[0])));
+            Assert.EndsWith("> quit\n", Play.Host(Play.NewSaves(), "click Back"));
         }
     }
 }

@@ -26,8 +26,8 @@ namespace Assets.Scripts.Common
 
 		public void Close()
 		{
-			TweenAlpha.Begin(Panel, Delay, 0);
-			TaskScheduler.CreateTask(() => Panel.SetActive(false), Id, Delay);
+			var tween = TweenAlpha.Begin(Panel, Delay, 0);
+			TaskScheduler.CreateTask(() => { tween.enabled = false; Panel.SetActive(false); }, Id, Delay);
 		}
 
 		#endregion

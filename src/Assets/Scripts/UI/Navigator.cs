@@ -17,7 +17,7 @@ namespace Assets.Scripts
 
 			if (UI.Menu.Opened)
 			{
-				Profile.Instance.Save();
+				Profile.Instance?.Save();
 				Application.Quit();
 			}
 			else if (UI.Map.Opened || UI.SelectHero.Opened || UI.LoadHero.Opened || UI.Settings.Opened)
