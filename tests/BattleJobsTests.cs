@@ -24,6 +24,15 @@ namespace Tests
             Assert.Matches(@"hero: health 1[0-4]\d/150", output);
             Assert.Contains("> sound: LocationCompleted", output);
             Assert.Contains("[Village.2] (path from Village.1)\n", Play.Last(output));
+
+            saves = Play.Hero("Characteristics={\"Constitution\":100,\"Concentration\":10,\"Strength\":300,\"Dexterity\":5,\"Intelligence\":5}",
+                "Equipped=" + Play.Items("RuneSword", "PeasantClothing", "JunoGloves"), "LastLocation=\"RoyalForest.5\"", "LastZone=1", "ClearedLocations=" + Play.Cleared("RoyalForest.4"));
+            output = Play.Host(saves, Play.Battle(30, 3));
+
+            var cleared = output.Substring(output.IndexOf("> sound: LocationCompleted"));
+
+            Assert.Single(Regex.Matches(cleared, @"hero: health \d+").Select(i => i.Value).Distinct());
+            Assert.DoesNotContain("LocationFailed", cleared);
         }
 
         [Fact]
@@ -93,6 +102,13 @@ namespace Tests
             Assert.Contains("enemy Leech (level 8): health 442/2150", output);
             Assert.Contains("enemy Frog (level 8): health 2290/2290", Play.Last(output));
             Assert.DoesNotContain("Exp: Exp 0/", Play.Last(output));
+
+            var before = Play.Pref(saves, "Profile.1");
+
+            output = Play.Host(saves, "click Continue", "click Enter", "wait 8", "click Start", "tap 300 -225 2", "wait 1", "tap 300 -225 2", "click Pause", "click Leave", "wait 20", "click Back", "click Back");
+
+            Assert.Contains("popup -40 POISON", Play.After(output, "click Pause"));
+            Assert.Equal(before, Play.Pref(saves, "Profile.1"));
         }
     }
 }

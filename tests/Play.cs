@@ -65,7 +65,7 @@ namespace Tests
 
             process.WaitForExit();
 
-            if (process.ExitCode != 0)
+            if (process.ExitCode != 0 || output.Contains("> error:"))
             {
                 throw new Exception(output + error);
             }

@@ -307,8 +307,11 @@ public static class EngineLoop
         return null;
     }
 
-    static void Invoke(MethodInfo m, object target, object[] args) =>
-        m.Invoke(target, BindingFlags.DoNotWrapExceptions, null, args, null);
+    static void Invoke(MethodInfo m, object target, object[] args)
+    {
+        try { m.Invoke(target, BindingFlags.DoNotWrapExceptions, null, args, null); }
+        catch (Exception e) { EngineLog.Add($"error: {e.GetType().Name}: {e.Message} {e.StackTrace?.Split('\n')[0].Trim()}"); }
+    }
 
     static void Call(Component c, int hook) { var m = Hooks(c.GetType())[hook]; if (m != null) Invoke(m, c, null); }
 

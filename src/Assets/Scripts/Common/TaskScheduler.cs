@@ -39,7 +39,7 @@ namespace Assets.Scripts.Common
 		{
 			foreach (var task in Tasks.Where(i => i.Time <= Time.time).OrderBy(i => i.Time).ToList())
 			{
-				if (!Tasks.Remove(task))
+				if (!Tasks.Remove(task) || task.Action?.Target is UnityEngine.Object script && !script)
 				{
 					continue;
 				}
