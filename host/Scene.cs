@@ -442,17 +442,19 @@ namespace Host
 
             var pages = zones.Select(i => Node(i, map.Paging.transform).transform).ToList();
 
-            for (var i = 1; i < pages.Count; i++)
-            {
-                Button("PreviousZone", pages[i], -750, 0, map, "PreviousZone", "<");
-            }
+            var entries = pages.Select((page, i) => i == 0 ? null : Button("PreviousZone", page, -750, 0, map, "PreviousZone", "<").transform).ToList();
 
             foreach (var json in _content["Locations"])
             {
                 var location = _content.Map<Location>(json.GetProperty("Location"));
                 var button = ZoneButton<LocationButton>(json, location.Id, pages);
+                var zone = json.GetProperty("Zone").GetInt32();
 
                 button.Location = location;
+
+                // a zone's first location: its path comes in from the page's edge, not from the previous page
+                button.GetComponent<PathNode>().From = entries[zone];
+                entries[zone] = null;
             }
 
             foreach (var json in _content["Shops"])

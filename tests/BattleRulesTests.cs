@@ -82,6 +82,12 @@ namespace Tests
 
             Strike(hero, enemy);
             Assert.Equal(14, enemy.GetComponent<Poison>().Damage);
+
+            UI.Battle.Hero = hero;
+            UI.Battle.Initialize(Locations.Get("Village.1"));
+            enemy.Health = 10;
+            Strike(hero, enemy);
+            Assert.Equal(565, hero.Health);
         }
 
         private static int Strike(Hero hero, Enemy enemy)

@@ -31,10 +31,11 @@ namespace Tests
             Assert.Contains("[Buy] (disabled)", Play.After(output, "click ShopBag/ScholarRing"));
             Assert.Contains("[Buy] (disabled)", Play.After(output, "click ShopBag/Gem"));
 
-            output = Play.Host(Play.Hero("ClearedLocations=" + Play.Cleared("DarkForest.5"), "LastZone=3"), "click Continue", "click UberShop", "click Enter");
+            output = Play.Host(Play.Hero("ClearedLocations=" + Play.Cleared("DarkForest.5"), "LastZone=3"), "click Continue", "click UberShop", "click Enter", "click ShopBag/ArielRing");
 
             Assert.Equal(62, Regex.Matches(Play.Last(output), @"\[ShopBag/").Count);
             Assert.Contains("[ShopBag/Gold] x9999", Play.Last(output));
+            Assert.DoesNotContain("ItemPrice", Play.Last(output));
         }
 
         [Fact]

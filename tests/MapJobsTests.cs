@@ -20,7 +20,7 @@ namespace Tests
             Assert.Contains("[VillageShop] (path from Village.2)\n", map);
             Assert.Contains("[NextZone] >\n", map);
             Assert.Contains("ZoneName: Royal Forest", Play.After(output, "click NextZone"));
-            Assert.Contains("[RoyalForest.1] (path from Village.3)\n", Play.After(output, "click NextZone"));
+            Assert.Contains("[RoyalForest.1] (path from PreviousZone)\n", Play.After(output, "click NextZone"));
             Assert.Contains("RoyalForest.2 is disabled", output);
             Assert.Contains("ZoneName: Village", Play.After(output, "click PreviousZone"));
             Assert.Contains("ShopName: Village Shop", Play.After(output, "click Enter"));

@@ -37,10 +37,11 @@ namespace Tests
             var saves = Play.Hero("Level=20", "Characteristics={\"Constitution\":200,\"Concentration\":10,\"Strength\":150,\"Dexterity\":30,\"Intelligence\":5}",
                 "Equipped=" + Play.Items("Claymore", "PlateArmor", "JunoGloves"));
             var taps = Enumerable.Repeat(new[] { "tap 300 -225 5", "wait 1" }, 14).SelectMany(i => i);
-            var output = Play.Host(saves, new[] { "click Continue", "click SkillTree", "click Trial.Warrior", "click Trial.Warrior", "wait 8", "click Start" }
+            var output = Play.Host(saves, new[] { "click Continue", "click SkillTree", "click PowerStrike", "click Trial.Warrior", "click Trial.Warrior", "wait 8", "click Start" }
                 .Concat(taps).Concat(new[] { "click Continue", "click SkillTree", "click Back", "click Characteristics" }).ToArray());
 
             Assert.Contains("Description: [b]Trial of the Warrior[/b]", Play.After(output, "click Trial.Warrior"));
+            Assert.DoesNotContain("pattern to draw", Play.After(output, "click Trial.Warrior"));
             Assert.Contains("enemy Gladiator", Play.After(output, "click Start"));
             Assert.Contains("> sound: TrialPassed", output);
             var tree = Play.After(output.Substring(output.LastIndexOf("$ click SkillTree") - 1), "click SkillTree");

@@ -100,6 +100,7 @@ namespace Assets.Scripts.Interface
 		public void SelectTrial(Location trial)
 		{
 			_trial = trial;
+			PentagramDummy.Instance.Cleanup();
 			Description.SetLocalizedText("%{0}.Name%\n%{0}.Description%".Asign(trial.Id));
 		}
 

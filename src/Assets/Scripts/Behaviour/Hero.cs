@@ -269,7 +269,7 @@ namespace Assets.Scripts.Behaviour
                 }
                 if (Params.Attributes[AttributeId.Vampiric] > 0)
                 {
-                    var health = (int) (Math.Min(hitParams.Damage, hitParams.Target.Health)*Params.Attributes[AttributeId.Vampiric].Float/100);
+                    var health = (int) (Math.Min(hitParams.Damage, hitParams.Target.Health + hitParams.Damage)*Params.Attributes[AttributeId.Vampiric].Float/100);
                     RestoreHealth(health);
                 }
             }
