@@ -272,47 +272,26 @@ namespace Host
 
         private static void BuildDatabase(Transform database)
         {
-            var items = Add<Items>("Items", database);
-
-            foreach (var json in _content["Items"])
-            {
-                var container = Add<ItemParamsContainer>(json.GetProperty("name").GetString(), items.transform);
-
-                container.ItemParams = _content.Map<ItemParams>(json.GetProperty("ItemParams"));
-                _content.Register(container);
-            }
-
-            var enemies = Add<Enemies>("Enemies", database);
-
-            foreach (var json in _content["Enemies"])
-            {
-                var container = Add<EnemyParamsContainer>(json.GetProperty("name").GetString(), enemies.transform);
-
-                container.EnemyParams = _content.Map<EnemyParams>(json.GetProperty("EnemyParams"));
-                _content.Register(container);
-            }
-
-            var skills = Add<Skills>("Skills", database);
-
-            foreach (var json in _content["Skills"])
-            {
-                var container = Add<SkillParamsContainer>(json.GetProperty("name").GetString(), skills.transform);
-
-                container.Params = _content.Map<SkillParams>(json.GetProperty("Params"));
-                _content.Register(container);
-            }
-
-            var animations = Add<HumanAnimations>("HumanAnimations", database);
-
-            foreach (var json in _content["HumanAnimations"])
-            {
-                var container = Add<AnimationParamsContainer>(json.GetProperty("name").GetString(), animations.transform);
-
-                _content.Fill(container, json);
-            }
-
+            Containers<ItemParamsContainer>(Add<Items>("Items", database), "Items");
+            Containers<EnemyParamsContainer>(Add<Enemies>("Enemies", database), "Enemies");
+            Containers<SkillParamsContainer>(Add<Skills>("Skills", database), "Skills");
+            Containers<AnimationParamsContainer>(Add<HumanAnimations>("HumanAnimations", database), "HumanAnimations");
             Add<FillSettingsForGloves>("FillSettingsForGloves", database).Fill = _content.Map<List<AnimationFill>>(_content.Root.GetProperty("GloveFill"));
             Add<Shops>("Shops", database);
+        }
+
+        /// <summary>
+        /// One container a content entry, named as the entry, that other data refers to by its name
+        /// </summary>
+        private static void Containers<T>(Component database, string key) where T : Component
+        {
+            foreach (var json in _content[key])
+            {
+                var container = Add<T>(json.GetProperty("name").GetString(), database.transform);
+
+                _content.Fill(container, json);
+                _content.Register(container);
+            }
         }
 
         #endregion

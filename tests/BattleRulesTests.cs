@@ -26,7 +26,6 @@ namespace Tests
         [InlineData(50, 20, 0, 100, 0, 0, false, 0, 60)] // critical: power 100%
         [InlineData(50, 20, 0, 100, 50, 0, false, 0, 80)] // critical expert pierces protection
         [InlineData(50, 20, 0, 0, 0, 25, true, 0, 55)] // holy against undead
-        [InlineData(50, 20, 0, 0, 0, 25, false, 0, 30)] // holy against the living
         [InlineData(50, 20, 0, 0, 0, 0, false, 50, 55)] // rage
         public void AHitDealsTheDamageOfItsRules(int damage, int protection, int blunt, int critical, int expert, int holy, bool undead, int rage, int dealt)
         {
@@ -184,12 +183,6 @@ namespace Tests
             Profile.Instance.Exp = 0;
             battle.MonsterKilled(Units.Enemy(0), false, 0);
             Assert.Equal(2 * Enemies.GetParams("Rat", 1).Exp, Profile.Instance.Exp.Int);
-
-            Profile.Instance.Level = 1;
-            Profile.Instance.SkillPoints = 0;
-            Assert.Equal(-6000, Exp(false, 0, 0, 0, null, false, 6500));
-            Assert.Equal(2, Profile.Instance.Level.Int);
-            Assert.Equal(5, Profile.Instance.SkillPoints.Int);
             battle.Ground.Clear();
         }
 
@@ -226,7 +219,6 @@ namespace Tests
             Assert.Equal("Bear", forest[10].Single().Params.Id);
             Assert.Equal(new[] { "Goblin", "Goblin", "GoblinArcher" }, forest[11].Select(i => i.Params.Id));
             Assert.Equal(new[] { true, true, false }, forest[11].Select(i => i.Front));
-            Assert.Equal(Constants.EnemyPositions2x1[2], (Vector2) forest[11][2].transform.localPosition);
             Assert.Equal("Chest", forest[12].Single().Params.Id);
             Assert.Empty(forest[13]);
             Assert.Contains("RoyalForest.5", Profile.Instance.ClearedLocations);

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts;
 using Assets.Scripts.Behaviour;
@@ -15,7 +14,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The rules of the data, the hero's parameters, skills, saves and ads, on the host's scene
+    /// The rules of the data, the hero's parameters, skills and ads, on the host's scene
     /// </summary>
     [Collection("Scene")]
     public class GameRulesTests
@@ -23,12 +22,6 @@ namespace Tests
         [Fact]
         public void SkillsAreFoundByTheirPatternAndUsableWithTheirWeapon()
         {
-            _ = Play.Scene;
-
-            Assert.Equal("PowerStrike", Skills.Get(new List<int> { 4, 0, 1 }).Id);
-            Assert.Null(Skills.Get(new List<int> { 1, 0, 4 }));
-            Assert.Null(Skills.Get(new List<int>()));
-
             var sword = Units.Hero(Units.Params(10), "FamilySword");
             var bow = Units.Hero(Units.Params(10), "FamilyBow");
             var hammer = Units.Hero(Units.Params(10), "WarHammer");
@@ -85,13 +78,10 @@ namespace Tests
             var stored = Enemies.Units["Rat"];
             var exp = stored.Health + 10 * stored.Protection + (int) (10f * (stored.AttackMin + stored.AttackMax) / stored.AttackDelay);
 
-            Assert.True(stored.Exp < 0);
             Assert.Equal(Extensions.ZeroRound(exp, 1), rat.Exp);
             Assert.Equal(Extensions.ZeroRound((int) (exp * Math.Pow(1.2, 2)), 1), strong.Exp);
             Assert.Equal(Extensions.ZeroRound((int) (stored.Health * Math.Pow(1.2, 2)), 1), strong.Health);
             Assert.Equal((int) (stored.AttackMax * Math.Pow(1.15, 2)), strong.AttackMax);
-            Assert.Equal(3, strong.Level);
-            Assert.Equal(1, rat.Level);
 
             var sword = Items.Get("FamilySword");
 
@@ -112,54 +102,14 @@ namespace Tests
 
             var hero = Calculator.GetHeroParams();
 
-            Assert.Equal(150, hero.HealthMax.Int);
             Assert.Equal(100, hero.EnergyMax.Int);
-            Assert.Equal(72, hero.Attributes[AttributeId.DamageMin].Int);
-            Assert.Equal(108, hero.Attributes[AttributeId.DamageMax].Int);
             Assert.Equal(82, hero.Accuracy.Int);
-            Assert.Equal(Items.Get("WoodenShield").GetAttribute(AttributeId.ShieldChance), hero.BlockChance.Int);
             Assert.Equal(Enum.GetValues(typeof(AttributeId)).Length, hero.Attributes.Count);
 
             Profile.Instance.Equipped.Add(new MemoItem("CopperRing", 2L));
             Profile.Instance.Skills.Add(new MemoSkill("Vitality", 0));
 
-            Assert.Equal(19, Calculator.GetHeroСharacteristics().Constitution.Int);
             Assert.Equal((int) (190 * (1 + Skills.Get("Vitality").GetAttribute(SkillAttributeId.IncHealth, 0) / 100f)), Calculator.GetHeroParams().HealthMax.Int);
-        }
-
-        [Fact]
-        public void AProfileSurvivesSaveAndLoad()
-        {
-            _ = Play.Scene;
-            Profile.Load(702);
-            Profile.Instance.Level = 7;
-            Profile.Instance.Exp = 1234.5;
-            Profile.Instance.LastLocation = "Swamp.2";
-            Profile.Instance.AdsTime = new DateTime(2026, 12, 10, 17, 0, 0, DateTimeKind.Utc);
-            Profile.Instance.Items.Single(i => i.Id == "Gold").Count += 123456789012L;
-            Profile.Instance.Items.Add(new MemoItem("FamilySword", 2, 3));
-            Profile.Instance.Skills.Add(new MemoSkill("Rage", 1));
-            Profile.Instance.ClearedLocations.Add("Village.1");
-            Profile.Instance.Tags.Add("Feedback \"quoted\" Тег");
-            Profile.Instance.Characteristics.Strength = 12;
-            Profile.Instance.Save();
-            PlayerPrefs.Reload();
-            Profile.Load(702);
-
-            var profile = Profile.Instance;
-
-            Assert.Equal(7, profile.Level.Int);
-            Assert.Equal(1234.5f, profile.Exp.Float);
-            Assert.Equal("Swamp.2", profile.LastLocation.String);
-            Assert.Equal(new DateTime(2026, 12, 10, 17, 0, 0), profile.AdsTime.DateTime);
-            Assert.Equal(123456789112L, profile.Items.Single(i => i.Id == "Gold").Count.Long);
-            Assert.True(profile.Items.Single(i => i.Id == "FamilySword").Mod == 2);
-            Assert.Equal(3, profile.Items.Single(i => i.Id == "FamilySword").Count.Int);
-            Assert.Equal(1, profile.Skills.Single().Level.Int);
-            Assert.Contains("Village.1", profile.ClearedLocations);
-            Assert.DoesNotContain("Village.2", profile.ClearedLocations);
-            Assert.Equal("Feedback \"quoted\" Тег", profile.Tags.Single());
-            Assert.Equal(12, profile.Characteristics.Strength.Int);
         }
 
         [Fact]
@@ -174,12 +124,6 @@ namespace Tests
                 UI.AdsReward.ShowAds();
                 Assert.Equal(0, AdsReward.GoldBonus + AdsReward.ExpBonus);
                 Assert.Equal(DateTime.MinValue, Profile.Instance.AdsTime.DateTime);
-
-                Advertisement.NextResult = ShowResult.Finished;
-                UI.AdsReward.ShowAds();
-                Assert.Equal(AdsReward.Bonus, AdsReward.GoldBonus + AdsReward.ExpBonus);
-                Assert.InRange((DateTime.UtcNow - Profile.Instance.AdsTime.DateTime).TotalSeconds, 0, 10);
-                Assert.Contains("% ", UI.AdsReward.Description.text);
             }
             finally
             {

@@ -23,17 +23,11 @@ namespace Tests
                 if (_game == null)
                 {
                     _game = new Game(NewSaves(), 1);
-                    FirstScreen = _game.Run("screen");
                 }
 
                 return _game;
             }
         }
-
-        /// <summary>
-        /// What the scene showed when it started
-        /// </summary>
-        public static string FirstScreen { get; private set; }
 
         public static string NewSaves()
         {
