@@ -154,7 +154,6 @@ namespace Host
             var bagItemButton = Add<BagItemButton>("Button", bagItem.transform);
 
             bagItemButton.Icon = bagItemButton.gameObject.AddComponent<UITexture>();
-            bagItemButton.Count = Label("Count", bagItemButton.transform, 30, -30);
             Prefab(prefabs, bagItem, "BagItem");
 
             Prefab(prefabs, Node("MapPath", null).AddComponent<UISprite>().gameObject, "MapPath");

@@ -9,9 +9,6 @@ using UnityEngine;
 
 namespace Assets.Scripts
 {
-	/// <summary>
-	/// The hero's save, kept in PlayerPrefs
-	/// </summary>
 	public class Profile
 	{
 		#region Constants
@@ -62,9 +59,6 @@ namespace Assets.Scripts
 
 		#region Public Methods and Operators
 
-		/// <summary>
-		/// Loads the save with this id, a new hero when there is none
-		/// </summary>
 		public static void Load(int id)
 		{
 			var key = string.Format(Key, id);

@@ -4,9 +4,6 @@ using UnityEngine;
 
 namespace Assets.Scripts
 {
-	/// <summary>
-	/// The list of saved heroes, kept in PlayerPrefs
-	/// </summary>
 	public static class ProfileManager
 	{
 		#region Constants

@@ -4,9 +4,6 @@ using UnityEngine.Advertisements;
 
 namespace Assets.Scripts.Interface
 {
-  /// <summary>
-  /// Shows an ad and grants a gold or exp bonus for the next battle
-  /// </summary>
   public class AdsReward: BaseInterface<AdsReward>
   {
     public const float Bonus = 0.5f;

@@ -3,9 +3,6 @@ using UnityEngine;
 
 namespace Assets.Scripts.Interface
 {
-  /// <summary>
-  /// A screen: its panel is shown while it is opened
-  /// </summary>
   public abstract class BaseInterface<T>: SingleScript<T> where T: Script
   {
     public GameObject Panel;

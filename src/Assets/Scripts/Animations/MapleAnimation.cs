@@ -7,9 +7,6 @@ using UnityEngine;
 
 namespace Assets.Scripts.Animations
 {
-	/// <summary>
-	/// A sprite animated by the frames of its path
-	/// </summary>
 	public class MapleAnimation : Script
 	{
 		#region Fields
@@ -20,9 +17,6 @@ namespace Assets.Scripts.Animations
 
 		public float SpeedUp = 1;
 
-		/// <summary>
-		/// Called with the action and the frame each time a frame is shown
-		/// </summary>
 		public Action<string, int> FrameShown;
 
 		private string _action;
@@ -51,9 +45,6 @@ namespace Assets.Scripts.Animations
 			return frames;
 		}
 
-		/// <summary>
-		/// Time from the start of the action to the frame, in seconds
-		/// </summary>
 		public float GetFrameDelay(string action, int frame)
 		{
 			return GetFrames(action).Take(frame).Sum(i => i.Delay) / SpeedUp;

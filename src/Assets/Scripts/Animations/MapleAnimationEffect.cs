@@ -2,9 +2,6 @@ using UnityEngine;
 
 namespace Assets.Scripts.Animations
 {
-	/// <summary>
-	/// An effect that plays an action of its path once or in a loop
-	/// </summary>
 	public class MapleAnimationEffect : MapleAnimation
 	{
 		#region Fields

@@ -2,9 +2,6 @@ using Assets.Scripts.Database;
 
 namespace Assets.Scripts.Animations
 {
-	/// <summary>
-	/// A part shown only in part, as the fill settings of the action say (the front glove)
-	/// </summary>
 	public class MapleAnimationFilled : MapleAnimation
 	{
 		#region Fields

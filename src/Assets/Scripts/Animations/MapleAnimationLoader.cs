@@ -5,9 +5,6 @@ using UnityEngine;
 
 namespace Assets.Scripts.Animations
 {
-	/// <summary>
-	/// Loads the frames (textures and delays) of an animation path from the frame data
-	/// </summary>
 	public static class MapleAnimationLoader
 	{
 		#region Static Fields

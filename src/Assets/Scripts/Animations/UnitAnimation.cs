@@ -7,9 +7,6 @@ using UnityEngine;
 
 namespace Assets.Scripts.Animations
 {
-	/// <summary>
-	/// Plays a unit's actions: the first part's frames set the timing, the other parts follow its frames
-	/// </summary>
 	public class UnitAnimation : Script
 	{
 		#region Fields
@@ -41,9 +38,6 @@ namespace Assets.Scripts.Animations
 			Play(Params.MoveAction, true);
 		}
 
-		/// <summary>
-		/// Plays the attack, then stands; returns the attack's length
-		/// </summary>
 		public float PlayAttack()
 		{
 			Play(Params.AttackAction, false, PlayStand);
@@ -51,9 +45,6 @@ namespace Assets.Scripts.Animations
 			return GetDelay(Params.AttackAction, int.MaxValue);
 		}
 
-		/// <summary>
-		/// Plays the attack; returns the times of the hit frames
-		/// </summary>
 		public List<float> PlayAttack(List<int> hitFrames)
 		{
 			PlayAttack();
@@ -71,9 +62,6 @@ namespace Assets.Scripts.Animations
 			}
 		}
 
-		/// <summary>
-		/// Holds the first frame of the attack while a skill charges
-		/// </summary>
 		public void PlayCharge()
 		{
 			Play(Params.AttackAction, false);

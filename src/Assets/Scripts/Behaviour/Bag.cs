@@ -6,22 +6,19 @@ using UnityEngine;
 
 namespace Assets.Scripts.Behaviour
 {
-	/// <summary>
-	/// A grid of item buttons
-	/// </summary>
 	public class Bag : ItemContainer
 	{
 		#region Constants
 
 		private const int CellSize = 100;
 
+		private const int Columns = 5;
+
 		#endregion
 
 		#region Fields
 
 		public Transform Grid;
-
-		public int Columns = 5;
 
 		#endregion
 
@@ -49,13 +46,9 @@ namespace Assets.Scripts.Behaviour
 				button.Item = item;
 				button.Icon.mainTexture = parameters.Icon;
 				button.Icon.SetDimensions(displaySize * parameters.Icon.width, displaySize * parameters.Icon.height);
-				button.Count.text = item.Count > 1 ? item.Count.ToString() : null;
 			}
 		}
 
-		/// <summary>
-		/// The whole times the item's icon fits into a cell
-		/// </summary>
 		public static int GetDisplaySize(ItemParams itemParams)
 		{
 			return Math.Max(1, CellSize / Math.Max(itemParams.Icon.width, itemParams.Icon.height));

@@ -3,9 +3,6 @@ using Assets.Scripts.Data;
 
 namespace Assets.Scripts.Behaviour
 {
-	/// <summary>
-	/// An item in a bag or an equipment slot: selects it in the open shop or inventory
-	/// </summary>
 	public class BagItemButton : GameButton
 	{
 		#region Fields
@@ -13,8 +10,6 @@ namespace Assets.Scripts.Behaviour
 		public MemoItem Item;
 
 		public UITexture Icon;
-
-		public UILabel Count;
 
 		#endregion
 

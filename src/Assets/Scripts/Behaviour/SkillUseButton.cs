@@ -4,9 +4,6 @@ using UnityEngine;
 
 namespace Assets.Scripts.Behaviour
 {
-	/// <summary>
-	/// Uses a learned skill in battle, then waits for its cooldown
-	/// </summary>
 	public class SkillUseButton : GameButton
 	{
 		#region Fields

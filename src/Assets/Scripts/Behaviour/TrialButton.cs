@@ -3,9 +3,6 @@ using Assets.Scripts.Data;
 
 namespace Assets.Scripts.Behaviour
 {
-	/// <summary>
-	/// Selects a profession trial in the skill tree; confirming starts it
-	/// </summary>
 	public class TrialButton : SelectButton
 	{
 		#region Fields

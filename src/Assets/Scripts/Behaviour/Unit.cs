@@ -8,9 +8,6 @@ using UnityEngine;
 
 namespace Assets.Scripts.Behaviour
 {
-	/// <summary>
-	/// A hero or an enemy in battle
-	/// </summary>
 	public abstract class Unit : Script
 	{
 		#region Constants
@@ -60,9 +57,6 @@ namespace Assets.Scripts.Behaviour
 
 		public abstract void Die();
 
-		/// <summary>
-		/// Remembers the world positions of the unit's bottom, center and top
-		/// </summary>
 		public void SaveNodes()
 		{
 			var texture = Animation.Parts[0].Texture;
@@ -72,9 +66,6 @@ namespace Assets.Scripts.Behaviour
 			Nodes[UIWidget.Pivot.Top] = texture.transform.TransformPoint(new Vector3(0, texture.height));
 		}
 
-		/// <summary>
-		/// The hit lands on this unit
-		/// </summary>
 		public void Hit(HitParams hitParams)
 		{
 			if (Health <= 0)
@@ -121,9 +112,6 @@ namespace Assets.Scripts.Behaviour
 
 		#region Methods
 
-		/// <summary>
-		/// This unit strikes the hit's target: a miss or an evasion is shown, else the effect plays and the hit lands
-		/// </summary>
 		protected bool DoDamage(HitParams hitParams, Action effect)
 		{
 			var target = hitParams.Target;

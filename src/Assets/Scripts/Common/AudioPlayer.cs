@@ -49,9 +49,6 @@ namespace Assets.Scripts.Common
 			PlayMusic(GameMusic.Menu);
 		}
 
-		/// <summary>
-		/// Plays the effect; a single one is not played again while it still sounds
-		/// </summary>
 		public void PlayEffect(AudioClip clip, bool single = false)
 		{
 			float time;

@@ -2,9 +2,6 @@ using UnityEngine;
 
 namespace Assets.Scripts.Common
 {
-	/// <summary>
-	/// A dark panel that fades in and out while the screens change
-	/// </summary>
 	public class Blackout : Script
 	{
 		#region Fields

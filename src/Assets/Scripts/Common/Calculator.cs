@@ -7,9 +7,6 @@ using Assets.Scripts.Enums;
 
 namespace Assets.Scripts.Common
 {
-	/// <summary>
-	/// The hero's parameters from characteristics, equipment and passive skills
-	/// </summary>
 	public static class Calculator
 	{
 		#region Public Methods and Operators
@@ -84,9 +81,6 @@ namespace Assets.Scripts.Common
 			};
 		}
 
-		/// <summary>
-		/// The hero's characteristics with the bonuses of the equipped items
-		/// </summary>
 		public static HeroCharacteristics GetHeroСharacteristics()
 		{
 			var characteristics = Profile.Instance.Characteristics;
@@ -111,9 +105,6 @@ namespace Assets.Scripts.Common
 			return Profile.Instance.Equipped.SelectMany(i => Enumerable.Repeat(Items.Get(i), i.Count.Int)).Where(i => i.Type != ItemType.Potion).ToList();
 		}
 
-		/// <summary>
-		/// Sum of the attribute over the learned passive skills
-		/// </summary>
 		private static int GetSkillAttribute(SkillAttributeId id)
 		{
 			return Profile.Instance.Skills

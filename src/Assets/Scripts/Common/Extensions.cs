@@ -30,9 +30,6 @@ namespace Assets.Scripts.Common
 			}
 		}
 
-		/// <summary>
-		/// Rounds the value so that its last digits are zeros
-		/// </summary>
 		public static int ZeroRound(int value, int demicals)
 		{
 			var power = Math.Pow(10, demicals);

@@ -2,9 +2,6 @@ using UnityEngine;
 
 namespace Assets.Scripts.Common
 {
-	/// <summary>
-	/// A button that receives NGUI's press messages and calls Method of Listener with Params
-	/// </summary>
 	public class GameButton : Script
 	{
 		#region Fields
@@ -16,8 +13,6 @@ namespace Assets.Scripts.Common
 		public MonoBehaviour Listener;
 
 		public string Method;
-
-		public EventType Event = EventType.Up;
 
 		public float TweenTimeDown = 0.1f;
 
@@ -69,7 +64,7 @@ namespace Assets.Scripts.Common
 		{
 			Tween(down);
 
-			if (down == (Event == EventType.Down))
+			if (!down)
 			{
 				Action();
 			}

@@ -41,9 +41,6 @@ namespace Assets.Scripts.Common
 
 		#region Public Methods and Operators
 
-		/// <summary>
-		/// Replaces each %Key% in the text with its localized text
-		/// </summary>
 		public static string Get(string text)
 		{
 			return text == null ? null : Key.Replace(text, i => Dictionary.ContainsKey(i.Groups["key"].Value) ? Dictionary[i.Groups["key"].Value] : i.Value);

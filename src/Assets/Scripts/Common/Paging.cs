@@ -2,14 +2,15 @@ using UnityEngine;
 
 namespace Assets.Scripts.Common
 {
-	/// <summary>
-	/// Shows one of its children (pages) at a time
-	/// </summary>
 	public class Paging : Script
 	{
-		#region Fields
+		#region Constants
 
-		public float TweenTime = 0.3f;
+		private const float TweenTime = 0.3f;
+
+		#endregion
+
+		#region Fields
 
 		[HideInInspector]
 		public int Index;
@@ -18,9 +19,6 @@ namespace Assets.Scripts.Common
 
 		#region Public Methods and Operators
 
-		/// <summary>
-		/// Shows the page, fading it in for delay seconds (-1: the tween time)
-		/// </summary>
 		public void ShowPage(int index, float delay = -1)
 		{
 			Index = Mathf.Clamp(index, 0, transform.childCount - 1);

@@ -5,9 +5,6 @@ using SimpleJSON;
 
 namespace Assets.Scripts.Common
 {
-	/// <summary>
-	/// A value kept obscured in memory, so that memory scanners cannot find and change it
-	/// </summary>
 	public class ProtectedValue
 	{
 		#region Static Fields
@@ -137,11 +134,6 @@ namespace Assets.Scripts.Common
 			return a.Number * b.Number;
 		}
 
-		public static ProtectedValue operator /(ProtectedValue a, ProtectedValue b)
-		{
-			return a.Number / b.Number;
-		}
-
 		public static bool operator ==(ProtectedValue a, ProtectedValue b)
 		{
 			return ReferenceEquals(a, null) || ReferenceEquals(b, null) ? ReferenceEquals(a, b) : a.Equals(b);
@@ -175,11 +167,6 @@ namespace Assets.Scripts.Common
 		public override bool Equals(object obj)
 		{
 			var value = obj as ProtectedValue;
-
-			if (obj is string)
-			{
-				value = (string) obj;
-			}
 
 			if (value == null)
 			{

@@ -3,9 +3,6 @@ using UnityEngine;
 
 namespace Assets.Scripts.Common
 {
-	/// <summary>
-	/// A button that stays selected; pressing it again confirms the selection
-	/// </summary>
 	public class SelectButton : GameButton
 	{
 		#region Fields

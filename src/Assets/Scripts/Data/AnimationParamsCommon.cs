@@ -21,9 +21,6 @@ namespace Assets.Scripts.Data
 
         public string AttackAction;
 
-        /// <summary>
-        /// "Default" for the common melee hit
-        /// </summary>
         public string AttackHitAction;
 
         public string AttackBallAction;

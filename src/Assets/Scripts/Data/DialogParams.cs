@@ -16,9 +16,6 @@ namespace Assets.Scripts.Data
 
         public List<Vector2> CharacterPositions;
 
-        /// <summary>
-        /// Before the boss, else after it
-        /// </summary>
         public bool PreBoss;
     }
 }

@@ -7,10 +7,7 @@ namespace Assets.Scripts.Data
     [Serializable]
     public class EnemyGang
     {
-        /// <summary>
-        /// The wave of the gang, -1 for the boss wave
-        /// </summary>
-        public int Index;
+        public int Index; // -1: the boss wave
 
         public List<EnemyParamsContainer> Enemies;
 

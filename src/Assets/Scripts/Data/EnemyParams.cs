@@ -46,10 +46,7 @@ namespace Assets.Scripts.Data
 
         public int Protection;
 
-        /// <summary>
-        /// Below zero: calculated from the other parameters
-        /// </summary>
-        public int Exp;
+        public int Exp; // below zero: calculated from the other parameters
 
         public int GoldMin;
 

@@ -5,9 +5,6 @@ using UnityEngine;
 
 namespace Assets.Scripts.Database
 {
-    /// <summary>
-    /// The locations of the map's location buttons
-    /// </summary>
     public static class Locations
     {
         public static Location Get(string id)

@@ -7,9 +7,6 @@ using UnityEngine;
 
 namespace Assets.Scripts.Database
 {
-    /// <summary>
-    /// Fills the goods of the map's shops from their base items
-    /// </summary>
     public class Shops : Script
     {
         private static readonly Dictionary<string, ShopParams> Dict = new Dictionary<string, ShopParams>();

@@ -30,9 +30,6 @@ namespace Assets.Scripts.Database
             return Dict[id];
         }
 
-        /// <summary>
-        /// The active skill drawn by this pattern, or null
-        /// </summary>
         public static SkillParams Get(List<int> pentagram)
         {
             return Dict.Values.FirstOrDefault(i => !i.Passive && i.Pentagram.SequenceEqual(pentagram));

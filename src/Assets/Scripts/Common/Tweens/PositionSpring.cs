@@ -2,18 +2,17 @@ using UnityEngine;
 
 namespace Assets.Scripts.Common.Tweens
 {
-	/// <summary>
-	/// Bounces the object once along the axis when enabled, then disables itself
-	/// </summary>
 	public class PositionSpring : Script
 	{
+		#region Constants
+
+		private const float Amplitude = 10;
+
+		private const float Duration = 0.3f;
+
+		#endregion
+
 		#region Fields
-
-		public Axis Axis = Axis.Y;
-
-		public float Amplitude = 10;
-
-		public float Duration = 0.3f;
 
 		private Vector3 _home;
 
@@ -42,7 +41,7 @@ namespace Assets.Scripts.Common.Tweens
 
 			var offset = Amplitude * Mathf.Sin(Mathf.PI * _time / Duration);
 
-			transform.localPosition = _home + new Vector3(Axis == Axis.X ? offset : 0, Axis == Axis.Y ? offset : 0, Axis == Axis.Z ? offset : 0);
+			transform.localPosition = _home + new Vector3(0, offset, 0);
 		}
 
 		#endregion

@@ -2,18 +2,17 @@ using UnityEngine;
 
 namespace Assets.Scripts.Common.Tweens
 {
-	/// <summary>
-	/// A panel that slides in from its side when shown and out when hidden
-	/// </summary>
 	public class TweenPanel : Script
 	{
+		#region Constants
+
+		private const float Duration = 0.25f;
+
+		private const float Distance = 1000;
+
+		#endregion
+
 		#region Fields
-
-		public PanelTweenPosition Position = PanelTweenPosition.Bottom;
-
-		public float Duration = 0.25f;
-
-		public float Distance = 1000;
 
 		private Vector3 _home;
 
@@ -76,17 +75,7 @@ namespace Assets.Scripts.Common.Tweens
 
 		private Vector3 Offset()
 		{
-			switch (Position)
-			{
-				case PanelTweenPosition.Left:
-					return new Vector3(-Distance, 0);
-				case PanelTweenPosition.Right:
-					return new Vector3(Distance, 0);
-				case PanelTweenPosition.Top:
-					return new Vector3(0, Distance);
-				default:
-					return new Vector3(0, -Distance);
-			}
+			return new Vector3(0, -Distance);
 		}
 
 		#endregion
