@@ -13,14 +13,9 @@ public class ShowOptions
 public static class Advertisement
 {
     public static ShowResult NextResult { get; set; } = ShowResult.Finished;
-    public static bool isShowing => false;
 
-    public static void Initialize(string gameId, bool testMode = false) { }
     public static bool IsReady() => true;
-    public static bool IsReady(string placementId) => true;
 
-    public static void Show() => Show(null, null);
-    public static void Show(string placementId) => Show(placementId, null);
     public static void Show(ShowOptions options) => Show(null, options);
     public static void Show(string placementId, ShowOptions options)
     {

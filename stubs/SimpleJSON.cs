@@ -21,20 +21,12 @@ public abstract class JSONNode
     public virtual string Value { get => ""; set { } }
 
     public int AsInt => int.TryParse(Value, NumberStyles.Integer, Inv, out var i) ? i : (int)AsDouble;
-    public long AsLong => long.TryParse(Value, NumberStyles.Integer, Inv, out var l) ? l : (long)AsDouble;
-    public float AsFloat => (float)AsDouble;
     public double AsDouble => double.TryParse(Value, NumberStyles.Float, Inv, out var d) ? d : 0;
-    public bool AsBool => bool.TryParse(Value, out var b) ? b : !string.IsNullOrEmpty(Value);
-    public JSONArray AsArray => this as JSONArray;
     public JSONClass AsObject => this as JSONClass;
 
     public static implicit operator JSONNode(string s) => s == null ? null : new JSONData(s);
     public static implicit operator string(JSONNode n) => n?.Value;
-    public static implicit operator JSONNode(int v) => new JSONData(v);
-    public static implicit operator JSONNode(long v) => new JSONData(v);
-    public static implicit operator JSONNode(float v) => new JSONData(v);
     public static implicit operator JSONNode(double v) => new JSONData(v);
-    public static implicit operator JSONNode(bool v) => new JSONData(v);
 
     internal static string Text(JSONNode n) => n == null ? "null" : n.ToString();
 
@@ -58,11 +50,7 @@ public class JSONData : JSONNode
     bool _raw;
 
     public JSONData(string value) { _value = value; }
-    public JSONData(int value) : this(value.ToString(CultureInfo.InvariantCulture), true) { }
-    public JSONData(long value) : this(value.ToString(CultureInfo.InvariantCulture), true) { }
-    public JSONData(float value) : this(value.ToString("R", CultureInfo.InvariantCulture), true) { }
     public JSONData(double value) : this(value.ToString("R", CultureInfo.InvariantCulture), true) { }
-    public JSONData(bool value) : this(value ? "true" : "false", true) { }
     internal JSONData(string value, bool raw) { _value = value; _raw = raw; }
 
     public override string Value { get => _value; set { _value = value; _raw = false; } }

@@ -7,8 +7,6 @@ public abstract class UITweener : MonoBehaviour
     public bool ignoreTimeScale = true;
     float _elapsed, _factor;
 
-    public float tweenFactor { get => _factor; set { _factor = Mathf.Clamp01(value); Apply(_factor); } }
-
     protected abstract void Apply(float factor);
 
     void OnEnable() => _elapsed = 0;

@@ -7,14 +7,12 @@ public class UIWidget : MonoBehaviour
 
     [SerializeField] Color mColor = Color.white;
     [SerializeField] int mDepth, mWidth = 100, mHeight = 100;
-    [SerializeField] Pivot mPivot = Pivot.Center;
 
     public Color color { get => mColor; set => mColor = value; }
     public float alpha { get => mColor.a; set => mColor.a = value; }
     public int depth { get => mDepth; set => mDepth = value; }
     public int width { get => mWidth; set => mWidth = value; }
     public int height { get => mHeight; set => mHeight = value; }
-    public Pivot pivot { get => mPivot; set => mPivot = value; }
     public void SetDimensions(int w, int h) { mWidth = w; mHeight = h; }
 }
 
@@ -29,11 +27,7 @@ public class UIBasicSprite : UIWidget
     public float fillAmount { get => mFillAmount; set => mFillAmount = Mathf.Clamp01(value); }
 }
 
-public class UISprite : UIBasicSprite
-{
-    [SerializeField] string mSpriteName;
-    public string spriteName { get => mSpriteName; set => mSpriteName = value; }
-}
+public class UISprite : UIBasicSprite { }
 
 public class UITexture : UIBasicSprite
 {
@@ -45,11 +39,10 @@ public class UILabel : UIWidget
 {
     [SerializeField] string mText = "";
     [SerializeField] int mFontSize = 16;
-    [SerializeField] Color mEffectColor = Color.black, mGradientTop = Color.white, mGradientBottom = new(0.7f, 0.7f, 0.7f);
+    [SerializeField] Color mEffectColor = Color.black, mGradientBottom = new(0.7f, 0.7f, 0.7f);
 
     public string text { get => mText; set => mText = value; }
     public int fontSize { get => mFontSize; set => mFontSize = value; }
     public Color effectColor { get => mEffectColor; set => mEffectColor = value; }
-    public Color gradientTop { get => mGradientTop; set => mGradientTop = value; }
     public Color gradientBottom { get => mGradientBottom; set => mGradientBottom = value; }
 }

@@ -27,7 +27,6 @@ public class Object
     public static bool operator !=(Object a, Object b) => !(a == b);
 
     public static void Destroy(Object obj, float t = 0) { if (Alive(obj)) EngineLoop.RequestDestroy(obj, t); }
-    public static void DestroyImmediate(Object obj) { if (Alive(obj)) EngineLoop.DoDestroy(obj); }
 
     public static Object Instantiate(Object original) => EngineLoop.Clone(original, null);
     public static Object Instantiate(Object original, Transform parent) => EngineLoop.Clone(original, parent);
@@ -43,9 +42,7 @@ public sealed class GameObject : Object
     internal readonly List<Component> _comps = new();
     internal bool _active = true;
 
-    public GameObject() : this("New Game Object") { }
     public GameObject(string name) : this(name, true) { }
-    public GameObject(string name, params Type[] components) : this(name) { foreach (var t in components) AddComponent(t); }
     internal GameObject(string name, bool root)
     {
         this.name = name;
@@ -80,7 +77,6 @@ public sealed class GameObject : Object
     public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
     public T GetComponent<T>() { foreach (var c in _comps) if (c is T t) return t; return default; }
-    public Component GetComponent(Type type) => _comps.FirstOrDefault(type.IsInstanceOfType);
     public T[] GetComponents<T>() => _comps.OfType<T>().ToArray();
     public T GetComponentInChildren<T>(bool includeInactive = false) => Below<T>(includeInactive).FirstOrDefault();
     public T[] GetComponentsInChildren<T>(bool includeInactive = false) => Below<T>(includeInactive).ToArray();
@@ -118,7 +114,6 @@ public class Component : Object
     internal virtual bool IsOn => true;
 
     public T GetComponent<T>() => _go.GetComponent<T>();
-    public Component GetComponent(Type type) => _go.GetComponent(type);
     public T[] GetComponents<T>() => _go.GetComponents<T>();
     public T GetComponentInChildren<T>(bool includeInactive = false) => _go.GetComponentInChildren<T>(includeInactive);
     public T[] GetComponentsInChildren<T>(bool includeInactive = false) => _go.GetComponentsInChildren<T>(includeInactive);
@@ -160,14 +155,6 @@ public class Transform : Component, IEnumerable
     public Transform GetChild(int index) => _children[index];
     public Transform root { get { var t = this; while (t._parent != null) t = t._parent; return t; } }
     public IEnumerator GetEnumerator() => _children.ToArray().GetEnumerator();
-
-    public Transform Find(string name)
-    {
-        var t = this;
-        foreach (var part in name.Split('/'))
-            if ((t = t._children.FirstOrDefault(c => c.name == part)) == null) return null;
-        return t;
-    }
 
     public void SetParent(Transform p, bool worldPositionStays = true)
     {
@@ -215,8 +202,6 @@ public class Transform : Component, IEnumerable
     {
         get { var p = _parent == null ? Vector3.one : _parent.lossyScale; return new Vector3(p.x * _ls.x, p.y * _ls.y, p.z * _ls.z); }
     }
-    public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value.x, value.y, value.z); }
-    public Vector3 localEulerAngles { get => _lr.eulerAngles; set => _lr = Quaternion.Euler(value.x, value.y, value.z); }
 
     public void Rotate(float x, float y, float z) => _lr = _lr * Quaternion.Euler(x, y, z);
 
@@ -243,8 +228,6 @@ public static class EngineLoop
     static readonly Dictionary<Type, FieldInfo[]> _fields = new();
     static readonly string[] HookNames = { "Awake", "OnEnable", "Start", "Update", "OnDisable", "OnDestroy" };
     const int Awake = 0, OnEnable = 1, Start = 2, Update = 3, OnDisable = 4, OnDestroy = 5;
-
-    public static IEnumerable<GameObject> Roots => _roots.ToArray();
 
     public static void Step(float deltaSeconds)
     {

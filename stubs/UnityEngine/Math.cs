@@ -11,16 +11,11 @@ public struct Vector2
 
     public static Vector2 zero => new(0, 0);
     public static Vector2 one => new(1, 1);
-    public static Vector2 up => new(0, 1);
-    public static Vector2 right => new(1, 0);
 
     public float sqrMagnitude => x * x + y * y;
     public float magnitude => (float)Math.Sqrt(sqrMagnitude);
-    public Vector2 normalized { get { var m = magnitude; return m > 1e-5f ? this / m : zero; } }
 
     public static float Distance(Vector2 a, Vector2 b) => (a - b).magnitude;
-    public static float Dot(Vector2 a, Vector2 b) => a.x * b.x + a.y * b.y;
-    public static Vector2 Lerp(Vector2 a, Vector2 b, float t) => a + (b - a) * Mathf.Clamp01(t);
 
     public static Vector2 operator +(Vector2 a, Vector2 b) => new(a.x + b.x, a.y + b.y);
     public static Vector2 operator -(Vector2 a, Vector2 b) => new(a.x - b.x, a.y - b.y);
@@ -46,15 +41,10 @@ public struct Vector3
 
     public static Vector3 zero => new(0, 0, 0);
     public static Vector3 one => new(1, 1, 1);
-    public static Vector3 up => new(0, 1, 0);
-    public static Vector3 right => new(1, 0, 0);
 
     public float sqrMagnitude => x * x + y * y + z * z;
     public float magnitude => (float)Math.Sqrt(sqrMagnitude);
-    public Vector3 normalized { get { var m = magnitude; return m > 1e-5f ? this / m : zero; } }
 
-    public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
-    public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
     public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => a + (b - a) * Mathf.Clamp01(t);
     internal static Vector3 Cross(Vector3 a, Vector3 b) => new(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
 
@@ -88,27 +78,6 @@ public struct Quaternion
         return qy * qx * qz;
     }
 
-    public Vector3 eulerAngles
-    {
-        get
-        {
-            double sx = Math.Clamp(-2.0 * (y * z - w * x), -1, 1), ax = Math.Asin(sx), ay, az;
-            if (Math.Abs(sx) < 0.99999)
-            {
-                ay = Math.Atan2(2.0 * (x * z + w * y), 1 - 2.0 * (x * x + y * y));
-                az = Math.Atan2(2.0 * (x * y + w * z), 1 - 2.0 * (x * x + z * z));
-            }
-            else
-            {
-                ay = Math.Atan2(-2.0 * (x * z - w * y), 1 - 2.0 * (y * y + z * z));
-                az = 0;
-            }
-            return new Vector3(Deg(ax), Deg(ay), Deg(az));
-        }
-    }
-
-    static float Deg(double r) { var d = (float)(r * 180 / Math.PI) % 360f; if (d < 0) d += 360f; return d >= 359.9999f ? 0 : d; }
-
     internal static Quaternion Inv(Quaternion q) => new(-q.x, -q.y, -q.z, q.w);
 
     public static Quaternion operator *(Quaternion a, Quaternion b) => new(
@@ -131,22 +100,11 @@ public static class Mathf
     public static float Sin(float f) => (float)Math.Sin(f);
     public static float Cos(float f) => (float)Math.Cos(f);
     public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
-    public static float Sqrt(float f) => (float)Math.Sqrt(f);
-    public static float Pow(float f, float p) => (float)Math.Pow(f, p);
-    public static float Abs(float f) => Math.Abs(f);
-    public static int Abs(int i) => Math.Abs(i);
-    public static float Min(float a, float b) => a < b ? a : b;
-    public static int Min(int a, int b) => a < b ? a : b;
-    public static float Max(float a, float b) => a > b ? a : b;
-    public static int Max(int a, int b) => a > b ? a : b;
     public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
     public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
     public static float Clamp01(float v) => Clamp(v, 0f, 1f);
     public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
-    public static float Round(float f) => (float)Math.Round(f);
     public static int RoundToInt(float f) => (int)Math.Round(f);
-    public static int FloorToInt(float f) => (int)Math.Floor(f);
-    public static int CeilToInt(float f) => (int)Math.Ceiling(f);
 }
 
 public struct Color
@@ -157,9 +115,6 @@ public struct Color
 
     public static Color white => new(1, 1, 1, 1);
     public static Color black => new(0, 0, 0, 1);
-    public static Color red => new(1, 0, 0, 1);
-    public static Color green => new(0, 1, 0, 1);
-    public static Color clear => new(0, 0, 0, 0);
 
     internal static Color Lerp(Color x, Color y, float t) => x + (y - x) * Mathf.Clamp01(t);
 
@@ -196,7 +151,6 @@ public static class Random
     static System.Random _rng = new();
     public static void InitState(int seed) => _rng = new System.Random(seed);
     public static int Range(int minInclusive, int maxExclusive) => minInclusive >= maxExclusive ? minInclusive : _rng.Next(minInclusive, maxExclusive);
-    public static float Range(float min, float max) => min + (max - min) * (float)_rng.NextDouble();
     public static float value => _rng.Next(1 << 24) / (float)(1 << 24);
 }
 

@@ -15,7 +15,6 @@ public static class Time
     public static float deltaTime { get; private set; }
     public static float unscaledDeltaTime { get; private set; }
     public static float timeScale { get; set; } = 1f;
-    public static int frameCount { get; private set; }
 
     internal static void Advance(float dt)
     {
@@ -23,7 +22,6 @@ public static class Time
         deltaTime = dt * timeScale;
         _time += deltaTime;
         _unscaled += dt;
-        frameCount++;
     }
 }
 
@@ -37,7 +35,6 @@ public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
 public struct Touch
 {
-    public int fingerId { get; set; }
     public Vector2 position { get; set; }
     public TouchPhase phase { get; set; }
 }
@@ -66,8 +63,6 @@ public static class Input
     public static bool GetMouseButtonUp(int button) => button == 0 && _up;
     public static Vector3 mousePosition => _pos;
     public static Touch[] touches => (Touch[])_touches.Clone();
-    public static int touchCount => _touches.Length;
-    public static Touch GetTouch(int index) => _touches[index];
 }
 
 public class Camera : Behaviour
@@ -214,20 +209,13 @@ public class AudioSource : Behaviour
     public void PlayOneShot(AudioClip clip, float volumeScale = 1f) => EngineLog.Add("sound: " + clip?.name);
 }
 
-public class ParticleSystem : Component
-{
-    bool _playing;
-    public void Play() => _playing = true;
-    public void Stop() => _playing = false;
-    public bool isPlaying => _playing;
-}
+public class ParticleSystem : Component { }
 
 public static class PlayerPrefs
 {
     sealed class Store
     {
         public Dictionary<string, int> Ints { get; set; } = new();
-        public Dictionary<string, float> Floats { get; set; } = new();
         public Dictionary<string, string> Strings { get; set; } = new();
     }
 
@@ -244,7 +232,7 @@ public static class PlayerPrefs
         {
             if (!File.Exists(FilePath)) return new Store();
             var s = JsonSerializer.Deserialize<Store>(File.ReadAllText(FilePath)) ?? new Store();
-            s.Ints ??= new(); s.Floats ??= new(); s.Strings ??= new();
+            s.Ints ??= new(); s.Strings ??= new();
             return s;
         }
         catch (JsonException) { return new Store(); }
@@ -258,23 +246,18 @@ public static class PlayerPrefs
         File.WriteAllText(FilePath, JsonSerializer.Serialize(S, new JsonSerializerOptions { WriteIndented = true }));
     }
 
-    static void Clear(string key) { S.Ints.Remove(key); S.Floats.Remove(key); S.Strings.Remove(key); }
+    static void Clear(string key) { S.Ints.Remove(key); S.Strings.Remove(key); }
 
     public static int GetInt(string key, int defaultValue = 0) => S.Ints.TryGetValue(key, out var v) ? v : defaultValue;
-    public static float GetFloat(string key, float defaultValue = 0f) => S.Floats.TryGetValue(key, out var v) ? v : defaultValue;
     public static string GetString(string key, string defaultValue = "") => S.Strings.TryGetValue(key, out var v) ? v : defaultValue;
     public static void SetInt(string key, int value) { Clear(key); S.Ints[key] = value; }
-    public static void SetFloat(string key, float value) { Clear(key); S.Floats[key] = value; }
     public static void SetString(string key, string value) { Clear(key); S.Strings[key] = value; }
-    public static bool HasKey(string key) => S.Ints.ContainsKey(key) || S.Floats.ContainsKey(key) || S.Strings.ContainsKey(key);
-    public static void DeleteKey(string key) => Clear(key);
-    public static void DeleteAll() => _store = new Store();
+    public static bool HasKey(string key) => S.Ints.ContainsKey(key) || S.Strings.ContainsKey(key);
 }
 
 public static class Application
 {
     public static bool QuitRequested { get; set; }
-    public static bool isPlaying => true;
 
     public static void Quit()
     {
@@ -289,9 +272,6 @@ public static class Application
 public static class Debug
 {
     public static void Log(object message) => EngineLog.Add("log: " + message);
-    public static void LogWarning(object message) => EngineLog.Add("log: " + message);
-    public static void LogError(object message) => EngineLog.Add("log: " + message);
-    public static void LogFormat(string format, params object[] args) => EngineLog.Add("log: " + string.Format(format, args));
 }
 
 public static class EngineLog
@@ -305,6 +285,3 @@ public static class EngineLog
 [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
 [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
 [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
-[AttributeUsage(AttributeTargets.Field)] public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-[AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public sealed class RequireComponent : Attribute { public RequireComponent(Type type) { } }
