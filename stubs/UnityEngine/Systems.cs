@@ -238,8 +238,6 @@ public static class PlayerPrefs
         catch (JsonException) { return new Store(); }
     }
 
-    public static void Reload() => _store = Read();
-
     public static void Save()
     {
         Directory.CreateDirectory(Folder);
