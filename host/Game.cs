@@ -66,7 +66,7 @@ namespace Host
 
                     return null;
                 case "draw":
-                    return Draw(args);
+                    return args.Length == 0 ? Help : Draw(args);
                 case "hover":
                     var target = (Component) Find<DropButtonBase>(i => i.name == args[0] && i.enabled) ?? Find<Transform>(i => i.name == args[0]);
 

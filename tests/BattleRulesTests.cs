@@ -184,6 +184,43 @@ namespace Tests
             battle.MonsterKilled(Units.Enemy(0), false, 0);
             Assert.Equal(2 * Enemies.GetParams("Rat", 1).Exp, Profile.Instance.Exp.Int);
             battle.Ground.Clear();
+
+            Random.InitState(1);
+            battle.Initialize(Locations.Get("Village.1"));
+
+            for (var i = 0; i < 5; i++)
+            {
+                var poor = Units.Enemy(0);
+
+                poor.Params.GoldMin = poor.Params.GoldMax = 1;
+                battle.MonsterKilled(poor, false, 0);
+            }
+
+            Assert.Equal(new[] { "1", "1", "1", "1", "1" }, battle.Ground.GetComponentsInChildren<DropCoinButton>().Select(i => i.Params));
+            battle.Ground.Clear();
+        }
+
+        [Fact]
+        public void AQuickTapOnAPentagramCellCompletesTheCast()
+        {
+            var battle = UI.Battle;
+
+            battle.Hero = Units.Hero(Units.Params(1), "FamilySword");
+            battle.Pentagram.Initialize(false);
+            EngineLog.Take();
+
+            var cell = battle.Pentagram.GetComponentsInChildren<UIBasicSprite>().First(i => i.name == "Cell0");
+            var position = (Vector2) Host.Scene.UIRoot.InverseTransformPoint(cell.transform.position) + new Vector2(Screen.width, Screen.height) / 2;
+
+            Input.SetPointer(position, true);
+            Units.Wait(Host.Game.FrameTime);
+            Input.SetPointer(position, false);
+            Units.Wait(Host.Game.FrameTime);
+
+            Assert.DoesNotContain(EngineLog.Take(), i => i.StartsWith("error"));
+            Assert.False(battle.Pentagram.enabled);
+            Units.Wait(0.5f);
+            battle.Pentagram.Cleanup();
         }
 
         [Fact]

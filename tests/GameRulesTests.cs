@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Assets.Scripts;
 using Assets.Scripts.Behaviour;
 using Assets.Scripts.Common;
@@ -83,6 +85,14 @@ namespace Tests
             Assert.Equal(Extensions.ZeroRound((int) (stored.Health * Math.Pow(1.2, 2)), 1), strong.Health);
             Assert.Equal((int) (stored.AttackMax * Math.Pow(1.15, 2)), strong.AttackMax);
 
+            var shielded = stored.Clone();
+
+            shielded.Protection = 10;
+            shielded.Attributes = new List<EnemyAttribute> { new EnemyAttribute { Id = EnemyAttributeId.Shield, Value = 10 } };
+            Enemies.Units["ShieldedRat"] = shielded;
+            Assert.Equal(Enemies.GetParams("ShieldedRat", 20).Protection, Enemies.GetParams("ShieldedRat", 20).Attributes.Single().Value);
+            Enemies.Units.Remove("ShieldedRat");
+
             var sword = Items.Get("FamilySword");
 
             Assert.Equal(60, sword.GetAttribute(AttributeId.DamageMin));
@@ -110,6 +120,22 @@ namespace Tests
             Profile.Instance.Skills.Add(new MemoSkill("Vitality", 0));
 
             Assert.Equal((int) (190 * (1 + Skills.Get("Vitality").GetAttribute(SkillAttributeId.IncHealth, 0) / 100f)), Calculator.GetHeroParams().HealthMax.Int);
+        }
+
+        [Fact]
+        public void TheSimulatorPaysForWhatItBuys()
+        {
+            _ = Play.Scene;
+            Profile.Load(704);
+            Profile.Instance.Characteristics = new HeroCharacteristics { Constitution = 15, Concentration = 10, Strength = 10, Dexterity = 5, Intelligence = 5 };
+            Profile.Instance.Equipped = new[] { "FamilySword", "PeasantClothing", "JunoGloves" }.Select(i => new MemoItem(i)).ToList();
+            Profile.Instance.Items = new List<MemoItem> { new MemoItem("Gold", 560L), new MemoItem("HealthPotionSmall", 3L) };
+            Profile.Instance.ClearedLocations.Add("Village.2");
+
+            typeof(Simulator).GetMethod("SimulateShop", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+
+            Assert.Equal(new[] { "PeasantClothing", "JunoGloves", "FamilyPoleaxe", "LeatherCap" }, Profile.Instance.Equipped.Select(i => i.Id));
+            Assert.Equal(560 + 200 / 2 - 280 - 360, Profile.Instance.Items[0].Count.Int);
         }
 
         [Fact]

@@ -88,6 +88,8 @@ namespace Assets.Scripts.Behaviour
                 var clicks = new List<Vector2>();
                 foreach (var touch in Input.touches.Where(i => i.phase == TouchPhase.Began))
                     clicks.Add(touch.position);
+                if (clicks.Count == 0)
+                    clicks.Add(Input.mousePosition);
                 foreach (var o in clicks)
                     if (Physics2D.Raycast(Camera.main.ScreenToWorldPoint(o), Vector2.zero).collider != null)
                         return;

@@ -188,8 +188,11 @@ namespace Assets.Scripts.Behaviour
 				TweenColor.Begin(Cells[i].gameObject, TweenTime, color);
 			}
 
-			Destroy(Polyline.Last().gameObject);
-			Polyline.RemoveAt(Polyline.Count - 1);
+			if (Polyline.Count > 0)
+			{
+				Destroy(Polyline.Last().gameObject);
+				Polyline.RemoveAt(Polyline.Count - 1);
+			}
 			RedrawPolyline(color);
 
 			Input.Clear();

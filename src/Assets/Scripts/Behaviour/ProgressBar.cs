@@ -40,7 +40,7 @@ namespace Assets.Scripts.Behaviour
 			}
 			else
 			{
-				Progress.fillAmount = value / (float)max;
+				Progress.fillAmount = _target = value / (float)max;
 			}
 		}
 

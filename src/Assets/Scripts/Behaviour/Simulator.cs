@@ -54,7 +54,7 @@ namespace Assets.Scripts
             if (success)
                 Debug.Log(string.Format("Уровень {0} пройден с {1} попытки, осталось {2}% HP, уровень: {3}, золото: {4}, параметры: {5}", locationId, tries + 1, remainHp, Profile.Instance.Level, gold.Count, Profile.Instance.Characteristics.ToJson()));
             else
-                Debug.Log(string.Format("Уровень {0} НЕ пройден с {1} попытки, уровень: {2}, золото: {3}, параметры: {4}", locationId, tries + 1, Profile.Instance.Level, gold.Count, Profile.Instance.Characteristics.ToJson()));
+                Debug.Log(string.Format("Уровень {0} НЕ пройден с {1} попытки, уровень: {2}, золото: {3}, параметры: {4}", locationId, tries, Profile.Instance.Level, gold.Count, Profile.Instance.Characteristics.ToJson()));
 
             Profile.Instance.Exp = Math.Round(Profile.Instance.Exp.Float);
             gold.Count = Math.Round(gold.Count.Float);
@@ -140,11 +140,14 @@ namespace Assets.Scripts
         private static void BuyPotions()
         {
             var item = Profile.Instance.Items.SingleOrDefault(j => j.Id == "HealthPotionSmall");
+            var gold = Profile.Instance.Items.Single(j => j.Id == "Gold");
+            var price = Items.Get("HealthPotionSmall", 0).Price;
             if (item == null || item.Count < 3)
             {
                 int missing = 3 - (item == null ? 0 : item.Count.Int);
-                for (int i = 0; i < missing; i++)
+                for (int i = 0; i < missing && gold.Count >= price; i++)
                 {
+                    gold.Count -= price;
                     if (item == null)
                     {
                         item = new MemoItem("HealthPotionSmall");
@@ -197,6 +200,7 @@ namespace Assets.Scripts
                 }
 
                 Profile.Instance.Equipped.Add(new MemoItem(chooseItems[0].Id));
+                Profile.Instance.Items.Single(j => j.Id == "Gold").Count -= chooseItems[0].Price;
                 Debug.Log("Герой купил " + chooseItems[0].Id);
             }
         }

@@ -62,7 +62,7 @@ namespace Assets.Scripts.Database
                 EnemyAttributeId id2 = current.Id;
                 if (id2 != EnemyAttributeId.Blocking && id2 != EnemyAttributeId.CriticalChance && id2 != EnemyAttributeId.Evasion)
                 {
-                    current.Value = Enemies.IncByLevel(current.Value, level, 4.0, 0);
+                    current.Value = Enemies.IncByLevel(current.Value, level, 0.15, 0);
                 }
             }
             return enemyParams;

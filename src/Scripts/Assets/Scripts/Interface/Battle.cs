@@ -153,7 +153,7 @@ namespace Assets.Scripts.Interface
 
         if (gold > golden)
         {
-          value = Math.Min(gold, (int) (value * (1f + CRandom.GetRandom(-100, 100) / 1000f)));
+          value = Math.Min(gold, Math.Max(1, (int) (value * (1f + CRandom.GetRandom(-100, 100) / 1000f))));
         }
 
         gold -= value;
@@ -507,7 +507,7 @@ namespace Assets.Scripts.Interface
 
       _wave++;
 
-      return Database.Enemies.GetParams(_last, metadata).Exp;
+      return Database.Enemies.GetParams(random.Id, metadata).Exp;
     }
 
     private void CreateBoss()
