@@ -90,8 +90,11 @@ namespace Tests
             shielded.Protection = 10;
             shielded.Attributes = new List<EnemyAttribute> { new EnemyAttribute { Id = EnemyAttributeId.Shield, Value = 10 } };
             Enemies.Units["ShieldedRat"] = shielded;
-            Assert.Equal(Enemies.GetParams("ShieldedRat", 20).Protection, Enemies.GetParams("ShieldedRat", 20).Attributes.Single().Value);
+
+            var grown = Enemies.GetParams("ShieldedRat", 20);
+
             Enemies.Units.Remove("ShieldedRat");
+            Assert.Equal(grown.Protection, grown.Attributes.Single().Value);
 
             var sword = Items.Get("FamilySword");
 
