@@ -25,18 +25,18 @@ namespace Assets.Scripts.Behaviour
 
             if (transform.localPosition.y < _groundLine)
             {
-                var v = transform.localPosition;
-                v.y = _groundLine;
-                transform.localPosition = v;
+                var position = transform.localPosition;
+                position.y = _groundLine;
+                transform.localPosition = position;
                 Destroy(GetComponent<Rigidbody2D>());
                 _collider.enabled = true;
             }
 
             if (_collider.enabled && Interface.UI.Battle.Hero != null && Interface.UI.Battle.Hero.Health > 0)
             {
-                foreach (var t in Input.touches)
+                foreach (var touch in Input.touches)
                 {
-                    if (_collider.bounds.Contains(Camera.main.ScreenToWorldPoint(t.position)))
+                    if (_collider.bounds.Contains(Camera.main.ScreenToWorldPoint(touch.position)))
                     {
                         Action();
                         break;
@@ -103,20 +103,20 @@ namespace Assets.Scripts.Behaviour
                 case Enums.ItemType.Shield:
                 case Enums.ItemType.Armor:
                 case Enums.ItemType.Helmet:
-                    var r = CRandom.GetRandom(0, 101);
-                    if (r < 10)
+                    var roll = CRandom.GetRandom(0, 101);
+                    if (roll < 10)
                     {
                         rarity = -2;
                     }
-                    else if (r < 30)
+                    else if (roll < 30)
                     {
                         rarity = -1;
                     }
-                    else if (r < 70)
+                    else if (roll < 70)
                     {
                         rarity = 0;
                     }
-                    else if (r < 90)
+                    else if (roll < 90)
                     {
                         rarity = 1;
                     }

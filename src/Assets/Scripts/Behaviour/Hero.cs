@@ -90,12 +90,12 @@ namespace Assets.Scripts.Behaviour
                     clicks.Add(touch.position);
                 if (clicks.Count == 0)
                     clicks.Add(Input.mousePosition);
-                foreach (var o in clicks)
-                    if (Physics2D.Raycast(Camera.main.ScreenToWorldPoint(o), Vector2.zero).collider != null)
+                foreach (var position in clicks)
+                    if (Physics2D.Raycast(Camera.main.ScreenToWorldPoint(position), Vector2.zero).collider != null)
                         return;
-                foreach (var o in clicks)
+                foreach (var position in clicks)
                 {
-                    Target = GetTarget(Camera.main.ScreenToWorldPoint(o));
+                    Target = GetTarget(Camera.main.ScreenToWorldPoint(position));
                     if (_charge)
                     {
                         UseSkill(_chargeSkill);

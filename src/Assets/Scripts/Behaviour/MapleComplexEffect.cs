@@ -55,13 +55,13 @@ namespace Assets.Scripts.Behaviour
 
 			Ball.transform.rotation = Quaternion.Euler(0, 0, RotationHelper.Angle(to - from) + 90);
 
-			var t = 0f;
+			var delay = 0f;
 
 			var animationTime = 0f;
 
 			if (!Cast.Path.IsNull())
 			{
-				t = Cast.GetFrameDelay(Cast.Action, castFrame);
+				delay = Cast.GetFrameDelay(Cast.Action, castFrame);
 
 				animationTime = Cast.GetAnimationDelay(Cast.Action);
 				Cast.AnimateAndDestroy(Cast.Action);
@@ -78,19 +78,19 @@ namespace Assets.Scripts.Behaviour
 
 						Ball.AnimateLoop(Ball.Action);
 						Destroy(Ball.gameObject, duration);
-					}, Id, t);
-				t += duration;
+					}, Id, delay);
+				delay += duration;
 			}
 
-			TaskScheduler.CreateTask(callback, Id, t);
+			TaskScheduler.CreateTask(callback, Id, delay);
 
 			if (!Hit.Path.IsNull())
 			{
-				TaskScheduler.CreateTask(() => Hit.AnimateAndDestroy(Hit.Action), Id, t);
-				t += Hit.GetAnimationDelay(Hit.Action);
+				TaskScheduler.CreateTask(() => Hit.AnimateAndDestroy(Hit.Action), Id, delay);
+				delay += Hit.GetAnimationDelay(Hit.Action);
 			}
 
-			Destroy(gameObject, Math.Max(t, animationTime));
+			Destroy(gameObject, Math.Max(delay, animationTime));
 		}
 
 		#endregion
