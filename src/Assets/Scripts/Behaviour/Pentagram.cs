@@ -96,10 +96,10 @@ namespace Assets.Scripts.Behaviour
 			var point = Vector2.zero;
 			CreateDigit(point, 0);
 
-			var big = 180.0f;
+			var radius = 180.0f;
 			for (var i = 0; i < 6; i++)
 			{
-				point = new Vector2(Mathf.Cos(i * Mathf.PI / 3) * big, -Mathf.Sin(i * Mathf.PI / 3) * big);
+				point = new Vector2(Mathf.Cos(i * Mathf.PI / 3) * radius, -Mathf.Sin(i * Mathf.PI / 3) * radius);
 				CreateDigit(point, i + 1);
 			}
 
@@ -108,11 +108,11 @@ namespace Assets.Scripts.Behaviour
 				return;
 			}
 
-			big = 360f * Mathf.Cos(Mathf.PI / 6);
+			radius = 360f * Mathf.Cos(Mathf.PI / 6);
 			for (var i = 0; i < 6; i++)
 			{
 				point = new Vector2(
-					Mathf.Cos(i * Mathf.PI / 3 + Mathf.PI / 6) * big, -Mathf.Sin(i * Mathf.PI / 3 + Mathf.PI / 6) * big);
+					Mathf.Cos(i * Mathf.PI / 3 + Mathf.PI / 6) * radius, -Mathf.Sin(i * Mathf.PI / 3 + Mathf.PI / 6) * radius);
 				CreateDigit(point, i + 7);
 			}
 		}
@@ -161,12 +161,12 @@ namespace Assets.Scripts.Behaviour
 			}
 		}
 
-		private void KeyPressed(int i)
+		private void KeyPressed(int index)
 		{
-			Input.Add(i);
+			Input.Add(index);
 
-			Cells[i].color = Circles[i].color = _color;
-			TweenAlpha.Begin(Circles[i].gameObject, 0f, 1f);
+			Cells[index].color = Circles[index].color = _color;
+			TweenAlpha.Begin(Circles[index].gameObject, 0f, 1f);
 		}
 
 		private void CompleteCast()
@@ -231,16 +231,16 @@ namespace Assets.Scripts.Behaviour
 			Polyline.Clear();
 		}
 
-		private static void UpdatePolyline(Vector2 mouse)
+		private static void UpdatePolyline(Vector2 end)
 		{
 			var line = Polyline.Last();
 			var start = Digits[Input[Input.Count - 1]];
-			line.transform.localPosition = (start + mouse) / 2;
-			line.transform.localRotation = Quaternion.Euler(0, 0, 90 + RotationHelper.Angle(mouse - start));
-			line.GetComponent<UIBasicSprite>().width = (int)Vector2.Distance(start, mouse);
+			line.transform.localPosition = (start + end) / 2;
+			line.transform.localRotation = Quaternion.Euler(0, 0, 90 + RotationHelper.Angle(end - start));
+			line.GetComponent<UIBasicSprite>().width = (int)Vector2.Distance(start, end);
 		}
 
-		private void RedrawPolyline(Vector2 mouse, Color color)
+		private void RedrawPolyline(Vector2 end, Color color)
 		{
 			if (Polyline.Count > 0)
 			{
@@ -252,7 +252,7 @@ namespace Assets.Scripts.Behaviour
 			line.depth = 9999;
 			Polyline.Add(line);
 
-			UpdatePolyline(mouse);
+			UpdatePolyline(end);
 		}
 
 		private static void RedrawPolyline(Color color)
@@ -265,11 +265,11 @@ namespace Assets.Scripts.Behaviour
 
 		private void DrawCell(string id, Vector2 position, Color color)
 		{
-			var obj = PrefabsHelper.Instantiate("Pentagram/Cell", transform);
-			obj.name += id;
-			obj.transform.localPosition = position;
+			var cell = PrefabsHelper.Instantiate("Pentagram/Cell", transform);
+			cell.name += id;
+			cell.transform.localPosition = position;
 
-			var sprite = obj.GetComponent<UIBasicSprite>();
+			var sprite = cell.GetComponent<UIBasicSprite>();
 			sprite.color = color;
 			sprite.depth = 9999;
 
@@ -278,11 +278,11 @@ namespace Assets.Scripts.Behaviour
 
 		private void DrawCircle(string id, Vector2 position, Color color)
 		{
-			var obj = PrefabsHelper.Instantiate("Pentagram/Circle", transform);
-			obj.name += id;
-			obj.transform.localPosition = position;
+			var circle = PrefabsHelper.Instantiate("Pentagram/Circle", transform);
+			circle.name += id;
+			circle.transform.localPosition = position;
 
-			var sprite = obj.GetComponent<UIBasicSprite>();
+			var sprite = circle.GetComponent<UIBasicSprite>();
 			sprite.color = color;
 			sprite.depth = 9999;
 			Circles.Add(sprite);

@@ -63,10 +63,10 @@ namespace Assets.Scripts.Behaviour
 			var point = Vector2.zero;
 			CreateDigit(point, 0);
 
-			var big = 120.0f;
+			var radius = 120.0f;
 			for (var i = 0; i < 6; i++)
 			{
-				point = new Vector2(Mathf.Cos(i * Mathf.PI / 3) * big, -Mathf.Sin(i * Mathf.PI / 3) * big);
+				point = new Vector2(Mathf.Cos(i * Mathf.PI / 3) * radius, -Mathf.Sin(i * Mathf.PI / 3) * radius);
 				CreateDigit(point, i + 1);
 			}
 
@@ -75,11 +75,11 @@ namespace Assets.Scripts.Behaviour
 				return;
 			}
 
-			big = 240f * Mathf.Cos(Mathf.PI / 6);
+			radius = 240f * Mathf.Cos(Mathf.PI / 6);
 			for (var i = 0; i < 6; i++)
 			{
 				point = new Vector2(
-					Mathf.Cos(i * Mathf.PI / 3 + Mathf.PI / 6) * big, -Mathf.Sin(i * Mathf.PI / 3 + Mathf.PI / 6) * big);
+					Mathf.Cos(i * Mathf.PI / 3 + Mathf.PI / 6) * radius, -Mathf.Sin(i * Mathf.PI / 3 + Mathf.PI / 6) * radius);
 				CreateDigit(point, i + 7);
 			}
 		}
@@ -90,22 +90,22 @@ namespace Assets.Scripts.Behaviour
 			DrawCell(Convert.ToString(index), position, Colors.White);
 		}
 
-		private void KeyPressed(int i, Color color)
+		private void KeyPressed(int index, Color color)
 		{
-			Input.Add(i);
-			Cells[i].color = color;
+			Input.Add(index);
+			Cells[index].color = color;
 		}
 
-		private static void UpdatePolyline(Vector2 mouse)
+		private static void UpdatePolyline(Vector2 end)
 		{
 			var line = Polyline.Last();
 			var start = Digits[Input[Input.Count - 1]];
-			line.transform.localPosition = (start + mouse) / 2;
-			line.transform.localRotation = Quaternion.Euler(0, 0, 90 + RotationHelper.Angle(mouse - start));
-			line.GetComponent<UIBasicSprite>().width = (int)Vector2.Distance(start, mouse);
+			line.transform.localPosition = (start + end) / 2;
+			line.transform.localRotation = Quaternion.Euler(0, 0, 90 + RotationHelper.Angle(end - start));
+			line.GetComponent<UIBasicSprite>().width = (int)Vector2.Distance(start, end);
 		}
 
-		private void RedrawPolyline(Vector2 mouse, Color color)
+		private void RedrawPolyline(Vector2 end, Color color)
 		{
 			if (Polyline.Count > 0)
 			{
@@ -117,16 +117,16 @@ namespace Assets.Scripts.Behaviour
 			line.depth = 9999;
 			Polyline.Add(line);
 
-			UpdatePolyline(mouse);
+			UpdatePolyline(end);
 		}
 
 		private void DrawCell(string id, Vector2 position, Color color)
 		{
-			var obj = PrefabsHelper.Instantiate("Pentagram/Cell", transform);
-			obj.name += id;
-			obj.transform.localPosition = position;
+			var cell = PrefabsHelper.Instantiate("Pentagram/Cell", transform);
+			cell.name += id;
+			cell.transform.localPosition = position;
 
-			var sprite = obj.GetComponent<UIBasicSprite>();
+			var sprite = cell.GetComponent<UIBasicSprite>();
 			sprite.color = color;
 			sprite.depth = 9999;
 			Cells.Add(sprite);
@@ -134,11 +134,11 @@ namespace Assets.Scripts.Behaviour
 
 		private void DrawCircle(string id, Vector2 position, Color color)
 		{
-			var obj = PrefabsHelper.Instantiate("Pentagram/Circle", transform);
-			obj.name += id;
-			obj.transform.localPosition = position;
+			var circle = PrefabsHelper.Instantiate("Pentagram/Circle", transform);
+			circle.name += id;
+			circle.transform.localPosition = position;
 
-			var sprite = obj.GetComponent<UIBasicSprite>();
+			var sprite = circle.GetComponent<UIBasicSprite>();
 			sprite.color = color;
 			sprite.depth = 9999;
 		}
