@@ -120,19 +120,19 @@ namespace Assets.Scripts.Behaviour
                 {
                     var damage = CRandom.GetRandom(Params.AttackMin, Params.AttackMax + 1);
                     var protection = Target.Params.Attributes[AttributeId.Protection].Int;     // def bonus from active skills
-                    float np = 0;
+                    float protectionBonus = 0;
 
                     foreach (var effect in Target.ActiveEffects.Values)
                     {
                         if (effect.Attributes.ContainsKey(SkillAttributeId.IncDefense))
                         {
-                            np += effect.Attributes[SkillAttributeId.IncDefense] / 100f;
+                            protectionBonus += effect.Attributes[SkillAttributeId.IncDefense] / 100f;
                         }
                     }
 
-                    if (np > 0)
+                    if (protectionBonus > 0)
                     {
-                        protection = (int)(protection * (1 + np));
+                        protection = (int)(protection * (1 + protectionBonus));
                         Debug.Log("pbonus");
                     }
 
