@@ -42,8 +42,8 @@ namespace Assets.Scripts.Behaviour
             RefreshEquipment(armor, Armor, ArmorShadow);
             RefreshEquipment(weapon, Weapon, WeaponShadow);
             RefreshEquipment(shield, Shield, ShieldShadow);
-            RefreshStaff(rings, Rings, RingShadows);
-            RefreshStaff(potions, Potions, PotionShadows);
+            RefreshSlots(rings, Rings, RingShadows);
+            RefreshSlots(potions, Potions, PotionShadows);
 
             // show weapon2h shield
             if (weapon != null && Database.Items.Get(weapon.Id).Tags.Contains(ItemTag.Weapon2H))
@@ -77,20 +77,20 @@ namespace Assets.Scripts.Behaviour
             shadow.enabled = item == null;
         }
 
-        private static void RefreshStaff(
+        private static void RefreshSlots(
             IEnumerable<MemoItem> items, IList<Transform> transforms, IList<UIBasicSprite> shadows)
         {
             for (var i = 0; i < transforms.Count(); i++)
             {
                 RefreshEquipment(null, transforms[i], shadows[i]);
             }
-            var j = 0;
+            var slot = 0;
             foreach (var item in items)
             {
                 for (var k = 0; k < item.Count; k++)
                 {
-                    RefreshEquipment(item, transforms[j], shadows[j]);
-                    j++;
+                    RefreshEquipment(item, transforms[slot], shadows[slot]);
+                    slot++;
                 }
             }
         }
