@@ -19,14 +19,14 @@ namespace Assets.Scripts
             var success = false;
 
             int tries;
-            var healthPercent = 0f;
+            var heroHealth = 0f;
             var heroParams = new HeroParams();
             for (tries = 0; tries < 20; tries++)
             {
                 heroParams = Calculator.GetHeroParams();
                 var location = Database.Locations.Get(locationId);
                 int enemyCount = 5 * location.EnemyCount;
-                healthPercent = 5 * heroParams.HealthMax.Float;
+                heroHealth = 5 * heroParams.HealthMax.Float;
 
                 SimulateLeveling();
                 SimulateShop();
@@ -35,12 +35,12 @@ namespace Assets.Scripts
                 {
                     var enemyParams = GetNextEnemy(i, enemyCount, location);
 
-                    SimulateBattle(heroParams, enemyParams, 5, ref healthPercent);
-                    if (healthPercent <= 0)
+                    SimulateBattle(heroParams, enemyParams, 5, ref heroHealth);
+                    if (heroHealth <= 0)
                         break;
                 }
 
-                if (healthPercent > 0)
+                if (heroHealth > 0)
                 {
                     Profile.Instance.Items.Single(j => j.Id == "Gold").Count += location.CalcGold() * 5;
                     Profile.Instance.ClearedLocations.Add(locationId);
@@ -49,7 +49,7 @@ namespace Assets.Scripts
                 }
             }
 
-            double remainHp = Math.Round(healthPercent / 5 / heroParams.HealthMax.Float * 100);
+            double remainHp = Math.Round(heroHealth / 5 / heroParams.HealthMax.Float * 100);
             var gold = Profile.Instance.Items.Single(j => j.Id == "Gold");
             if (success)
                 Debug.Log(string.Format("Уровень {0} пройден с {1} попытки, осталось {2}% HP, уровень: {3}, золото: {4}, параметры: {5}", locationId, tries + 1, remainHp, Profile.Instance.Level, gold.Count, Profile.Instance.Characteristics.ToJson()));
@@ -66,7 +66,7 @@ namespace Assets.Scripts
         {
             if (Profile.Instance.SkillPoints >= 0)
             {
-                for (int i = Profile.Instance.SkillPoints.Int, j = 1; j <= i; j++)
+                for (int skillPoints = Profile.Instance.SkillPoints.Int, j = 1; j <= skillPoints; j++)
                 {
                     Profile.Instance.SkillPoints--;
 
@@ -83,11 +83,11 @@ namespace Assets.Scripts
             }
         }
 
-        static EnemyParams GetNextEnemy(int i, int enemyCount, Location location)
+        static EnemyParams GetNextEnemy(int index, int enemyCount, Location location)
         {
             EnemyParams enemyParams;
 
-            if (i < enemyCount)
+            if (index < enemyCount)
             {
                 var enemies = new List<LocationEnemy>();
                 foreach (var locationEnemy in location.MainEnemies)
@@ -95,7 +95,7 @@ namespace Assets.Scripts
                         enemies.Add(locationEnemy);
                 var enemy = enemies[CRandom.GetRandom(enemies.Count)];
 
-                int enemyLevel = enemy.LevelMin + (int)Math.Round((enemy.LevelMax - enemy.LevelMin) * (float)i / enemyCount);
+                int enemyLevel = enemy.LevelMin + (int)Math.Round((enemy.LevelMax - enemy.LevelMin) * (float)index / enemyCount);
                 enemyParams = Database.Enemies.GetParams(enemy.Id, enemyLevel);
             }
 
@@ -209,7 +209,7 @@ namespace Assets.Scripts
         {
             float enemyTime = Behaviour.Enemy.GetAttackDelay(enemyParams.AttackDelay, enemyParams.Range, heroParams.Attributes[AttributeId.Range].Int);
 
-            for (float t = 0f; t < 1000f; t += 0.125f)
+            for (float time = 0f; time < 1000f; time += 0.125f)
             {
                 Taps++;
                 var damage = CRandom.GetRandom(heroParams.Attributes[AttributeId.DamageMin].Int, heroParams.Attributes[AttributeId.DamageMax].Int + 1) - enemyParams.Protection;
@@ -248,7 +248,7 @@ namespace Assets.Scripts
                     break;
                 }
 
-                if (enemyParams.AttackDelay > 0 && t >= enemyTime)
+                if (enemyParams.AttackDelay > 0 && time >= enemyTime)
                 {
                     var dmg = CRandom.GetRandom(enemyParams.AttackMin, enemyParams.AttackMax + 1) - heroParams.Attributes[AttributeId.Protection].Int;
                     heroHealth -= Math.Max(0, dmg);
