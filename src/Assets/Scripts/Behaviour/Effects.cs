@@ -126,47 +126,47 @@ namespace Assets.Scripts.Behaviour
         public void CreateHitPopup(Unit unit, HitParams hitParams)
         {
             var popup = PrefabsHelper.Instantiate("Popups/Hit", Transform).GetComponent<Popup>();
-            String action;
+            String label;
             Color textColor, textGradient;
             if (hitParams.Critical)
             {
-                action = "Crit";
+                label = "Crit";
                 textColor = CriticalColor; textGradient = CriticalGradient;
             }
             else if (hitParams.Block)
             {
-                action = "Block";
+                label = "Block";
                 textColor = BlockColor; textGradient = BlockGradient;
             }
             else if (hitParams.Poison)
             {
-                action = "Poison";
+                label = "Poison";
                 textColor = PoisonColor; textGradient = PoisonGradient;
             }
             else if (hitParams.Stun)
             {
-                action = "Stun";
+                label = "Stun";
                 textColor = StunColor; textGradient = StunGradient;
             }
             else if (hitParams.Freeze)
             {
-                action = "Freeze";
+                label = "Freeze";
                 textColor = FreezeColor; textGradient = FreezeGradient;
             }
             else
             {
-                action = null;
+                label = null;
                 textColor = HitColor; textGradient = HitGradient;
             }
             popup.transform.position = unit.Nodes[UIWidget.Pivot.Center] +
                                        new Vector2(CRandom.GetRandom(-40, 40), PopupHeight) / 500;
-            if (action.IsNull())
+            if (label.IsNull())
             {
                 popup.Initialize($"-{hitParams.Damage}", textColor, textGradient);
             }
             else
             {
-                popup.Initialize(hitParams.Damage == 0 ? $"{action}" : $"-{hitParams.Damage} {action}", textColor, textGradient);
+                popup.Initialize(hitParams.Damage == 0 ? $"{label}" : $"-{hitParams.Damage} {label}", textColor, textGradient);
             }
         }
 
@@ -415,13 +415,13 @@ namespace Assets.Scripts.Behaviour
         public void CreateEnemyShot(HitParams hitParams, Action callback, EnemyParams enemyParams)
         {
             var projectiles = CreateMapleEffect(hitParams.Target.MaxDepth);
-            var hero = new Vector2(hitParams.Attacker.transform.localPosition.x - 200, 100);
-            var enemy = new Vector2(hitParams.Target.transform.localPosition.x + CRandom.GetRandom(-40, 40), hero.y);
+            var from = new Vector2(hitParams.Attacker.transform.localPosition.x - 200, 100);
+            var to = new Vector2(hitParams.Target.transform.localPosition.x + CRandom.GetRandom(-40, 40), from.y);
             var speed = enemyParams.Attributes.SingleOrDefault(i => i.Id == EnemyAttributeId.BallSpeed);
             projectiles.transform.localPosition = Vector3.zero;
             projectiles.InitializeBall(enemyParams.AnimationParams.Path, enemyParams.AnimationParams.AttackBallAction, 2, 2);
             projectiles.InitializeHit(enemyParams.AnimationParams.Path, enemyParams.AnimationParams.AttackHitAction, 2, 1);
-            projectiles.Animate(hero, enemy, speed == null ? 800 : speed.Value, callback);
+            projectiles.Animate(from, to, speed == null ? 800 : speed.Value, callback);
         }
 
         public void CreateStun(Unit target, Single delay)
