@@ -139,16 +139,16 @@ namespace Assets.Scripts
 			}
 		}
 
-		private void Open<T>(BaseInterface<T> interace) where T : Script
+		private void Open<T>(BaseInterface<T> screen) where T : Script
 		{
 			Blackout.Open();
-			TaskScheduler.CreateTask(interace.Open, Id, Blackout.Delay, Blackout.Close);
+			TaskScheduler.CreateTask(screen.Open, Id, Blackout.Delay, Blackout.Close);
 		}
 
-		private void CloseIfOpened<T>(BaseInterface<T> interace) where T : Script
+		private void CloseIfOpened<T>(BaseInterface<T> screen) where T : Script
 		{
-			if (interace.Opened)
-				TaskScheduler.CreateTask(interace.Close, Id, Blackout.Delay);
+			if (screen.Opened)
+				TaskScheduler.CreateTask(screen.Close, Id, Blackout.Delay);
 		}
 	}
 }
