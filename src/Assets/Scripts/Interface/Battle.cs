@@ -34,7 +34,7 @@ namespace Assets.Scripts.Interface
     public GameButton PauseButton;
 
     private int _wave;
-    private string _last;
+    private string _lastEnemyId;
 
     [Header("Hero")]
     public UILabel HeroGold;
@@ -59,9 +59,9 @@ namespace Assets.Scripts.Interface
       Enemies = new List<Enemy>();
     }
 
-    public void Initialize(Location level, bool resume = false, bool trial = false)
+    public void Initialize(Location location, bool resume = false, bool trial = false)
     {
-      Location = level;
+      Location = location;
 
       _resume = resume;
       _trial  = trial;
@@ -145,13 +145,13 @@ namespace Assets.Scripts.Interface
       }
 
       var count  = _wave <= Location.EnemyCount ? CRandom.GetRandom(1, 4) : CRandom.GetRandom(5, 11) + gold / 1000;
-      var golden = gold / count;
+      var coinValue = gold / count;
 
       while (gold > 0)
       {
-        var value = gold <= golden? gold : Math.Min(gold, golden);
+        var value = gold <= coinValue? gold : Math.Min(gold, coinValue);
 
-        if (gold > golden)
+        if (gold > coinValue)
         {
           value = Math.Min(gold, Math.Max(1, (int) (value * (1f + CRandom.GetRandom(-100, 100) / 1000f))));
         }
@@ -163,15 +163,15 @@ namespace Assets.Scripts.Interface
     }
     private void CreateDropCoin(Vector2 position, int gold)
     {
-      var obj = PrefabsHelper.Instantiate("Drop/Coin", Ground);
+      var coin = PrefabsHelper.Instantiate("Drop/Coin", Ground);
 
-      obj.transform.position = position;
-      obj.GetComponentInChildren<Rigidbody2D>().AddForce(new Vector2(CRandom.GetRandom(-50, 30), 100 + CRandom.GetRandom(100)));
+      coin.transform.position = position;
+      coin.GetComponentInChildren<Rigidbody2D>().AddForce(new Vector2(CRandom.GetRandom(-50, 30), 100 + CRandom.GetRandom(100)));
 
-      var component = obj.GetComponentInChildren<GameButton>();
+      var button = coin.GetComponentInChildren<GameButton>();
 
-      component.Listener = this;
-      component.Params   = Convert.ToString(gold);
+      button.Listener = this;
+      button.Params   = Convert.ToString(gold);
     }
 
     private bool CreateDropItem(Vector2 position, string itemId)
@@ -184,42 +184,42 @@ namespace Assets.Scripts.Interface
         }
       }
 
-      GameObject obj = null;
+      GameObject drop = null;
       switch (Items.Get(itemId).Type)
       {
         case ItemType.Weapon:
         case ItemType.Shield:
-            obj = PrefabsHelper.Instantiate("Drop/Weapon", Ground);
+            drop = PrefabsHelper.Instantiate("Drop/Weapon", Ground);
 
             break;
 
         case ItemType.Armor:
         case ItemType.Helmet:
-            obj = PrefabsHelper.Instantiate("Drop/Armor", Ground);
+            drop = PrefabsHelper.Instantiate("Drop/Armor", Ground);
 
             break;
 
         case ItemType.Currency:
         case ItemType.Ring:
-            obj = PrefabsHelper.Instantiate("Drop/Ring", Ground);
+            drop = PrefabsHelper.Instantiate("Drop/Ring", Ground);
 
             break;
 
         case ItemType.Potion:
-            obj = PrefabsHelper.Instantiate("Drop/Potion", Ground);
+            drop = PrefabsHelper.Instantiate("Drop/Potion", Ground);
 
             break;
 
         default: throw new NotImplementedException();
       }
 
-      obj.transform.position = position;
-      obj.GetComponentInChildren<Rigidbody2D>().AddForce(new Vector2(CRandom.GetRandom(20, 45) * (CRandom.Chance(50)? 1 : -1), 100 + CRandom.GetRandom(100)));
+      drop.transform.position = position;
+      drop.GetComponentInChildren<Rigidbody2D>().AddForce(new Vector2(CRandom.GetRandom(20, 45) * (CRandom.Chance(50)? 1 : -1), 100 + CRandom.GetRandom(100)));
 
-      var component = obj.GetComponentInChildren<GameButton>();
+      var button = drop.GetComponentInChildren<GameButton>();
 
-      component.Listener = this;
-      component.Params = itemId;
+      button.Listener = this;
+      button.Params = itemId;
 
       return true;
     }
@@ -244,11 +244,11 @@ namespace Assets.Scripts.Interface
 
     public void CollectCoin(Vector2 position, int gold)
     {
-      var component = Profile.Instance.Items.SingleOrDefault(i => i.Id == "Gold");
+      var memo = Profile.Instance.Items.SingleOrDefault(i => i.Id == "Gold");
 
-      if (component != null)
+      if (memo != null)
       {
-        component.Count += gold;
+        memo.Count += gold;
       }
       else
       {
@@ -464,50 +464,50 @@ namespace Assets.Scripts.Interface
     }
     private void CreateEnemy()
     {
-      var list = new List<LocationEnemy>();
+      var pool = new List<LocationEnemy>();
 
       foreach (var i in Location.MainEnemies)
       {
-        if (Location.MainEnemies.Count > 1 && _wave > 0 && _last == i.Id)
+        if (Location.MainEnemies.Count > 1 && _wave > 0 && _lastEnemyId == i.Id)
         {
           continue;
         }
 
         for (var k = 0; k < i.Chance; k++)
         {
-          list.Add(i);
+          pool.Add(i);
         }
       }
 
-      var random   = list[CRandom.GetRandom(list.Count)];
-      var metadata = random.LevelMin + (int) Math.Round((random.LevelMax - random.LevelMin) * (float) _wave / Location.EnemyCount);
+      var enemy = pool[CRandom.GetRandom(pool.Count)];
+      var level = enemy.LevelMin + (int) Math.Round((enemy.LevelMax - enemy.LevelMin) * (float) _wave / Location.EnemyCount);
 
-      CreateEnemy(Database.Enemies.GetParams(random.Id, metadata), Constants.EnemyPosition);
+      CreateEnemy(Database.Enemies.GetParams(enemy.Id, level), Constants.EnemyPosition);
     }
 
     private int CreateEmptyEnemy()
     {
-      var list = new List<LocationEnemy>();
+      var pool = new List<LocationEnemy>();
 
       foreach (var i in Location.MainEnemies)
       {
-        if (Location.MainEnemies.Count > 1 && _wave > 0 && _last == i.Id)
+        if (Location.MainEnemies.Count > 1 && _wave > 0 && _lastEnemyId == i.Id)
         {
           continue;
         }
 
         for (var k = 0; k < i.Chance; k++)
         {
-          list.Add(i);
+          pool.Add(i);
         }
       }
 
-      var random   = list[CRandom.GetRandom(list.Count)];
-      var metadata = random.LevelMin + (int) Math.Round((random.LevelMax - random.LevelMin) * (float) _wave / Location.EnemyCount);
+      var enemy = pool[CRandom.GetRandom(pool.Count)];
+      var level = enemy.LevelMin + (int) Math.Round((enemy.LevelMax - enemy.LevelMin) * (float) _wave / Location.EnemyCount);
 
       _wave++;
 
-      return Database.Enemies.GetParams(random.Id, metadata).Exp;
+      return Database.Enemies.GetParams(enemy.Id, level).Exp;
     }
 
     private void CreateBoss()
@@ -561,9 +561,9 @@ namespace Assets.Scripts.Interface
 
     private void CreateEnemy(EnemyParams enemyParams, Vector2 position, bool front = true, bool gang = false)
     {
-      var obj = PrefabsHelper.Instantiate("Enemy", Ground);
+      var instance = PrefabsHelper.Instantiate("Enemy", Ground);
 
-      var enemy = obj.GetComponent<Enemy>();
+      var enemy = instance.GetComponent<Enemy>();
 
       enemy.transform.localPosition = position;
       enemy.transform.localScale    = Constants.UnitScale * Vector3.one;
@@ -575,7 +575,7 @@ namespace Assets.Scripts.Interface
 
       if (!gang)
       {
-        _wave++; _last = enemyParams.Id;
+        _wave++; _lastEnemyId = enemyParams.Id;
       }
     }
 
@@ -695,9 +695,9 @@ namespace Assets.Scripts.Interface
     }
     private void CreateHero(HeroParams heroParams, Vector2 position)
     {
-      var obj = PrefabsHelper.Instantiate("Hero", Ground);
+      var instance = PrefabsHelper.Instantiate("Hero", Ground);
 
-      Hero = obj.GetComponent<Hero>();
+      Hero = instance.GetComponent<Hero>();
 
       Hero.transform.localPosition = position;
       Hero.transform.localScale    = Constants.UnitScale * Vector3.one;
@@ -724,10 +724,10 @@ namespace Assets.Scripts.Interface
 
     private void RefreshPotions()
     {
-      foreach (var i in PotionButtons)
+      foreach (var button in PotionButtons)
       {
-        i.GetComponent<UITexture>().mainTexture = null;
-        i.SetActive(false);
+        button.GetComponent<UITexture>().mainTexture = null;
+        button.SetActive(false);
       }
 
       var memos = Profile.Instance.Equipped.Where(i => Items.Get(i).Type == ItemType.Potion);
@@ -776,9 +776,9 @@ namespace Assets.Scripts.Interface
 
     private void InitializePanels()
     {
-      foreach (var i in Panels)
+      foreach (var panel in Panels)
       {
-        i.Hide(0);
+        panel.Hide(0);
       }
 
       SkillPanel.Show();
@@ -786,41 +786,41 @@ namespace Assets.Scripts.Interface
 
     public void InitializeSkillPanel(HeroParams heroParams)
     {
-      var list = Profile.Instance.Skills
+      var skills = Profile.Instance.Skills
         .Select(i => Skills.Get(i.Id))
         .Where(i => !i.Passive)
         .ToList();
 
-      for (var i = 0; i < list.Count; i++)
+      for (var i = 0; i < skills.Count; i++)
       {
         if (heroParams.Attributes[AttributeId.Range] > 0)
         {
-          if (list[i].Id == "PowerStrike" || list[i].Id == "StunStrike" || list[i].Id == "ChargedStrike")
+          if (skills[i].Id == "PowerStrike" || skills[i].Id == "StunStrike" || skills[i].Id == "ChargedStrike")
           {
-            list[i] = null;
+            skills[i] = null;
           }
         }
         else
         {
-          if (list[i].Id == "PowerShot" || list[i].Id == "FrozenShot" || list[i].Id == "StormShot")
+          if (skills[i].Id == "PowerShot" || skills[i].Id == "FrozenShot" || skills[i].Id == "StormShot")
           {
-            list[i] = null;
+            skills[i] = null;
           }
         }
       }
 
-      list.RemoveAll(i => i == null);
+      skills.RemoveAll(i => i == null);
 
-      for (var i = 0; i < list.Count; i++)
+      for (var i = 0; i < skills.Count; i++)
       {
-        var obj = PrefabsHelper.Instantiate("SkillUseButton", SkillPanel.transform);
+        var instance = PrefabsHelper.Instantiate("SkillUseButton", SkillPanel.transform);
 
-        var button = obj.GetComponent<SkillUseButton>();
+        var button = instance.GetComponent<SkillUseButton>();
 
-        button.name = list[i].Id;
-        button.Initialize(list[i]);
+        button.name = skills[i].Id;
+        button.Initialize(skills[i]);
 
-        button.transform.localPosition = new Vector2(-60 * (list.Count - 1) + 120 * i, -420);
+        button.transform.localPosition = new Vector2(-60 * (skills.Count - 1) + 120 * i, -420);
 
         _skillUseButtons.Add(button);
       }
@@ -828,9 +828,9 @@ namespace Assets.Scripts.Interface
 
     private void ShowPanel(TweenPanel panel)
     {
-      foreach (var i in Panels.Where(i => i != panel))
+      foreach (var other in Panels.Where(i => i != panel))
       {
-        i.Hide();
+        other.Hide();
       }
 
       panel.Show();
