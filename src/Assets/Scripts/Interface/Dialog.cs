@@ -56,9 +56,9 @@ namespace Assets.Scripts.Interface
     {
       TaskScheduler.Kill(Id);
       
-      foreach (var i in Characters)
+      foreach (var character in Characters)
       {
-        Destroy(i.gameObject);
+        Destroy(character.gameObject);
       }
     }
 

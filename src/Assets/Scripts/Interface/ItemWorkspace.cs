@@ -62,9 +62,9 @@ namespace Assets.Scripts.Interface
 
     protected void RefreshDummy(MemoItem item, ItemParams itemParams)
     {
-      var list = Profile.Instance.Equipped.Select(i => i.Id).ToList();
+      var equipment = Profile.Instance.Equipped.Select(i => i.Id).ToList();
 
-      list.RemoveAll(i => Items.Get(i).Type == itemParams.Type);
+      equipment.RemoveAll(i => Items.Get(i).Type == itemParams.Type);
 
       switch (itemParams.Type)
       {
@@ -72,12 +72,12 @@ namespace Assets.Scripts.Interface
         case ItemType.Helmet:
           break;
         case ItemType.Shield:
-          list.RemoveAll(i => Items.Get(i).Type == ItemType.Weapon && Items.Get(i).Tags.Contains(ItemTag.Weapon2H));
+          equipment.RemoveAll(i => Items.Get(i).Type == ItemType.Weapon && Items.Get(i).Tags.Contains(ItemTag.Weapon2H));
           break;
         case ItemType.Weapon:
           if (itemParams.Tags.Contains(ItemTag.Weapon2H))
           {
-            list.RemoveAll(i => Items.Get(i).Type == ItemType.Shield);
+            equipment.RemoveAll(i => Items.Get(i).Type == ItemType.Shield);
           }
           break;
         default:
@@ -85,9 +85,9 @@ namespace Assets.Scripts.Interface
           return;
       }
       
-      list.Add(item.Id);
+      equipment.Add(item.Id);
       
-      Dummy.InitializeEquipment(list);
+      Dummy.InitializeEquipment(equipment);
       Dummy.Animation.PlayStand();
     }
   }

@@ -54,38 +54,38 @@ namespace Assets.Scripts.Interface
     
     private void PreloadTextures()
     {
-      var list = new List<string> {};
-      var enemyGangs = UI.Battle.Location.MainEnemies.Select(i => i.Enemy).Union(UI.Battle.Location.Dialog.Characters).ToList();
+      var paths = new List<string> {};
+      var enemies = UI.Battle.Location.MainEnemies.Select(i => i.Enemy).Union(UI.Battle.Location.Dialog.Characters).ToList();
 
       if (UI.Battle.Location.Boss.Enemy != null)
       {
-          enemyGangs.Add(UI.Battle.Location.Boss.Enemy);
+          enemies.Add(UI.Battle.Location.Boss.Enemy);
       }
       
-      foreach (var i in UI.Battle.Location.EnemyGangs)
+      foreach (var gang in UI.Battle.Location.EnemyGangs)
       {
-          foreach (var j in i.Enemies)
+          foreach (var enemy in gang.Enemies)
           {
-              enemyGangs.Add(j);
+              enemies.Add(enemy);
           }
       }
 
-      list.AddRange(enemyGangs.Select(i => i.EnemyParams.AnimationParams.Path));
-      list.AddRange(Profile.Instance.Skills.Where(i => !Skills.Get(i.Id).Passive).Select(skill => Effects.GetSkillAnimation(skill.Id)));
-      list = list.Distinct().ToList();
+      paths.AddRange(enemies.Select(i => i.EnemyParams.AnimationParams.Path));
+      paths.AddRange(Profile.Instance.Skills.Where(i => !Skills.Get(i.Id).Passive).Select(skill => Effects.GetSkillAnimation(skill.Id)));
+      paths = paths.Distinct().ToList();
       
       if (Profile.Instance.Equipped.Any(i => Items.Get(i).Tags.Contains(ItemTag.Bow)))
       {
-        list.Add("Animation/Effects/Shot/");
+        paths.Add("Animation/Effects/Shot/");
       }
       else
       {
-        list.Add("Animation/Effects/MeleeHit/");
+        paths.Add("Animation/Effects/MeleeHit/");
       }
       
       var actions = new List<Action>();
       
-      foreach (var i in list)
+      foreach (var i in paths)
       {
         var path = i;
         

@@ -91,7 +91,7 @@ namespace Assets.Scripts.Interface
 				Selection.SetActive(false);
 			else
 			{
-				bool buyButton = ShopBag.Items.Contains(SelectedItem);
+				bool shopItem = ShopBag.Items.Contains(SelectedItem);
 
 				if (SelectedItem.Id == "Gold" || Items.Get(SelectedItem).Tags.Contains(ItemTag.Quest))
 				{
@@ -99,7 +99,7 @@ namespace Assets.Scripts.Interface
 					SellButton.Enable(false);
 					ItemPrice.enabled = false;
 				}
-				else if (SelectedItem.Id == "Gem" && buyButton)
+				else if (SelectedItem.Id == "Gem" && shopItem)
 				{
 					BuyButton.Enable(false);
 					SellButton.Enable(false);
@@ -107,7 +107,7 @@ namespace Assets.Scripts.Interface
 				}
 				else
 				{
-					if (buyButton)
+					if (shopItem)
 					{
 						if (_shopParams.GemShop)
 							BuyButton.Enable(GetCurrency(PlayerBag, "Gem") >= Items.Get(SelectedItem.Id).GetAttribute(AttributeId.GemPrice));
@@ -119,8 +119,8 @@ namespace Assets.Scripts.Interface
 					ItemPrice.enabled = true;
 				}
 
-				BuyButton.SetActive(buyButton);
-				SellButton.SetActive(!buyButton);
+				BuyButton.SetActive(shopItem);
+				SellButton.SetActive(!shopItem);
 
 				Selection.SetActive(true);
 			}
