@@ -252,7 +252,7 @@ namespace Assets.Scripts.Interface
       }
       else
       {
-        Profile.Instance.Items.Add(new MemoItem("Gold", (long) gold));
+        Profile.Instance.Items.Add(new MemoItem("Gold", gold));
       }
 
       Effects.Instance.CreateCoinPopup(position, gold);
@@ -599,7 +599,7 @@ namespace Assets.Scripts.Interface
         exp += (int) (1.5 * overhit);
       }
 
-      exp = (int) (10 * Math.Truncate((double) (exp / 10f)));
+      exp = (int) (10 * Math.Truncate(exp / 10f));
 
       if (_wave == Location.EnemyCount + 1)
       {
@@ -741,7 +741,7 @@ namespace Assets.Scripts.Interface
 
           button.GetComponent<UITexture>().mainTexture = Items.Get(memo.Id).Icon;
 
-          button.Params = Convert.ToString(memo.Id);
+          button.Params = memo.Id;
 
           button.SetActive(true);
         }

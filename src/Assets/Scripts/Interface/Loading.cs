@@ -85,10 +85,8 @@ namespace Assets.Scripts.Interface
       
       var actions = new List<Action>();
       
-      foreach (var i in paths)
+      foreach (var path in paths)
       {
-        var path = i;
-        
         actions.Add(() => MapleAnimationLoader.Load(path));
       }
       
