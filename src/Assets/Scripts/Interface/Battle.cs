@@ -342,11 +342,11 @@ namespace Assets.Scripts.Interface
       {
         if (Location.Id == "Trial.Warrior")
         {
-          Profile.Instance.Profession = 1;
+          Profile.Instance.Profession = (int) ProfessionId.Warrior;
         }
         else if (Location.Id == "Trial.Scout")
         {
-          Profile.Instance.Profession = 2;
+          Profile.Instance.Profession = (int) ProfessionId.Scout;
         }
         else if (!Profile.Instance.ClearedLocations.Contains(Location.Id))
         {
