@@ -1,6 +1,5 @@
 using Assets.Scripts.Behaviour;
 using Assets.Scripts.Common;
-using Assets.Scripts.Interface;
 
 namespace Assets.Scripts.Interface
 {
