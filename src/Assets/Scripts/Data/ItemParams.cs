@@ -46,70 +46,70 @@ namespace Assets.Scripts.Data
             {
                 this._attributes = Enumerable.ToDictionary(this.Attributes, (ItemAttribute i) => i.Id, (ItemAttribute i) => i.Value);
             }
-            int num = this._attributes.ContainsKey(id) ? this._attributes[id] : 0;
-            List<AttributeId> list = new List<AttributeId>();
-            list.Add(AttributeId.DamageMin);
-            list.Add(AttributeId.DamageMax);
-            list.Add(AttributeId.Protection);
-            list.Add(AttributeId.ShieldBlock);
-            List<AttributeId> list2 = list;
+            int value = this._attributes.ContainsKey(id) ? this._attributes[id] : 0;
+            List<AttributeId> modifiable = new List<AttributeId>();
+            modifiable.Add(AttributeId.DamageMin);
+            modifiable.Add(AttributeId.DamageMax);
+            modifiable.Add(AttributeId.Protection);
+            modifiable.Add(AttributeId.ShieldBlock);
+            List<AttributeId> list2 = modifiable;
             if (this.Mod != 0 && list2.Contains(id))
             {
-                float num2 = 0f;
+                float modBonus = 0f;
                 if (this.Mod == -2)
                 {
-                    num2 = -0.35f;
+                    modBonus = -0.35f;
                 }
                 if (this.Mod == -1)
                 {
-                    num2 = -0.2f;
+                    modBonus = -0.2f;
                 }
                 if (this.Mod == 1)
                 {
-                    num2 = 0.2f;
+                    modBonus = 0.2f;
                 }
                 if (this.Mod == 2)
                 {
-                    num2 = 0.35f;
+                    modBonus = 0.35f;
                 }
-                num = (int)Math.Round((double)((float)num * (1f + num2)));
+                value = (int)Math.Round((double)((float)value * (1f + modBonus)));
             }
 
-            return num;
+            return value;
         }
 
         public string GetDescription()
         {
-            List<string> list = new List<string>();
-            foreach (ItemAttribute current in this.Attributes)
+            List<string> lines = new List<string>();
+            foreach (ItemAttribute attribute in this.Attributes)
             {
-                if (current.Id == AttributeId.DamageMin && this.Type == ItemType.Weapon)
+                if (attribute.Id == AttributeId.DamageMin && this.Type == ItemType.Weapon)
                 {
-                    this.CompareDamage(ref list);
+                    this.CompareDamage(ref lines);
                 }
                 else
                 {
-                    if (current.Id == AttributeId.Protection && (this.Type == ItemType.Armor || this.Type == ItemType.Helmet))
+                    if (attribute.Id == AttributeId.Protection && (this.Type == ItemType.Armor || this.Type == ItemType.Helmet))
                     {
-                        this.CompareAttribute(ref list, current.Id);
+                        this.CompareAttribute(ref lines, attribute.Id);
                     }
                     else
                     {
-                        if (current.Id == AttributeId.ShieldBlock && this.Type == ItemType.Shield)
+                        if (attribute.Id == AttributeId.ShieldBlock && this.Type == ItemType.Shield)
                         {
-                            this.CompareAttribute(ref list, current.Id);
+                            this.CompareAttribute(ref lines, attribute.Id);
                         }
                         else
                         {
-                            if (current.Id == AttributeId.Range && this.Type == ItemType.Weapon)
+                            if (attribute.Id == AttributeId.Range && this.Type == ItemType.Weapon)
                             {
-                                this.CompareAttribute(ref list, current.Id);
+                                this.CompareAttribute(ref lines, attribute.Id);
                             }
                             else
                             {
-                                string item;
+                                string format;
                                 HeroCharacteristics heroCharacteristics = Calculator.GetHeroСharacteristics();
-                                switch (current.Id)
+                                switch (attribute.Id)
                                 {
                                     case AttributeId.DamageMax:
                                         continue;
@@ -119,39 +119,39 @@ namespace Assets.Scripts.Data
                                     case AttributeId.IncDexterity:
                                     case AttributeId.RestoreHealth:
                                     case AttributeId.RestoreEnergy:
-                                        item = ((current.Value <= 0) ? "%{0}%: {1}" : "%{0}%: +{1}");
+                                        format = ((attribute.Value <= 0) ? "%{0}%: {1}" : "%{0}%: +{1}");
                                         break;
                                     case AttributeId.IncRange:
                                     case AttributeId.IncExp:
                                     case AttributeId.Sharp:
                                     case AttributeId.Blunt:
-                                        item = ((current.Value <= 0) ? "%{0}%: {1}%" : "%{0}%: +{1}%");
+                                        format = ((attribute.Value <= 0) ? "%{0}%: {1}%" : "%{0}%: +{1}%");
                                         break;
                                     case AttributeId.Vampiric:
-                                        item = "%{0}%: {1}%";
+                                        format = "%{0}%: {1}%";
                                         break;
                                     case AttributeId.ReqConstitution:
-                                        item = ((heroCharacteristics.Constitution < (ProtectedValue)current.Value) ? "%{0}%: [red]{1}[-]" : "%{0}%: {1}");
+                                        format = ((heroCharacteristics.Constitution < (ProtectedValue)attribute.Value) ? "%{0}%: [red]{1}[-]" : "%{0}%: {1}");
                                         break;
                                     case AttributeId.ReqConcentration:
-                                        item = ((heroCharacteristics.Concentration < (ProtectedValue)current.Value) ? "%{0}%: [red]{1}[-]" : "%{0}%: {1}");
+                                        format = ((heroCharacteristics.Concentration < (ProtectedValue)attribute.Value) ? "%{0}%: [red]{1}[-]" : "%{0}%: {1}");
                                         break;
                                     case AttributeId.ReqStrength:
-                                        item = ((heroCharacteristics.Strength < (ProtectedValue)current.Value) ? "%{0}%: [red]{1}[-]" : "%{0}%: {1}");
+                                        format = ((heroCharacteristics.Strength < (ProtectedValue)attribute.Value) ? "%{0}%: [red]{1}[-]" : "%{0}%: {1}");
                                         break;
                                     case AttributeId.ReqDexterity:
-                                        item = ((heroCharacteristics.Dexterity < (ProtectedValue)current.Value) ? "%{0}%: [red]{1}[-]" : "%{0}%: {1}");
+                                        format = ((heroCharacteristics.Dexterity < (ProtectedValue)attribute.Value) ? "%{0}%: [red]{1}[-]" : "%{0}%: {1}");
                                         break;
                                     case AttributeId.ReqIntelligence:
-                                        item = ((heroCharacteristics.Intelligence < (ProtectedValue)current.Value) ? "%{0}%: [red]{1}[-]" : "%{0}%: {1}");
+                                        format = ((heroCharacteristics.Intelligence < (ProtectedValue)attribute.Value) ? "%{0}%: [red]{1}[-]" : "%{0}%: {1}");
                                         break;
                                     case AttributeId.GemPrice:
                                         continue;
                                     default:
-                                        item = "%{0}%: {1}";
+                                        format = "%{0}%: {1}";
                                         break;
                                 }
-                                list.Add(string.Format(item, current.Id, current.Value));
+                                lines.Add(string.Format(format, attribute.Id, attribute.Value));
                             }
                         }
                     }
@@ -160,28 +160,28 @@ namespace Assets.Scripts.Data
             switch (this.Type)
             {
                 case ItemType.Weapon:
-                    list.Add(this.Tags.Contains(ItemTag.Weapon1H) ? "%OneHanded%" : "%TwoHanded%");
+                    lines.Add(this.Tags.Contains(ItemTag.Weapon1H) ? "%OneHanded%" : "%TwoHanded%");
                     if (this.Mod != 0)
                     {
-                        list.Add(string.Format("%WeaponMod{0}%", this.Mod));
+                        lines.Add(string.Format("%WeaponMod{0}%", this.Mod));
                     }
                     break;
                 case ItemType.Armor:
-                    list.Add(this.Tags.Contains(ItemTag.Heavy) ? "%HeavyArmor%" : "%LightArmor%");
+                    lines.Add(this.Tags.Contains(ItemTag.Heavy) ? "%HeavyArmor%" : "%LightArmor%");
                     if (this.Mod != 0)
                     {
-                        list.Add(string.Format("%ArmorMod{0}%", this.Mod));
+                        lines.Add(string.Format("%ArmorMod{0}%", this.Mod));
                     }
                     break;
                 case ItemType.Shield:
                 case ItemType.Helmet:
                     if (this.Mod != 0)
                     {
-                        list.Add(string.Format("%ArmorMod{0}%", this.Mod));
+                        lines.Add(string.Format("%ArmorMod{0}%", this.Mod));
                     }
                     break;
             }
-            return string.Join("\n", list.ToArray());
+            return string.Join("\n", lines.ToArray());
         }
 
         public object Clone()
@@ -189,26 +189,26 @@ namespace Assets.Scripts.Data
             return base.MemberwiseClone();
         }
 
-        private void CompareAttribute(ref List<string> attributes, AttributeId attributeId)
+        private void CompareAttribute(ref List<string> lines, AttributeId attributeId)
         {
-            ItemParams itemParams = Enumerable.Select<MemoItem, ItemParams>(Profile.Instance.Equipped, (MemoItem i) => Database.Items.Get(i)).SingleOrDefault((ItemParams i) => i.Type == this.Type);
-            int num = (itemParams == null) ? 0 : itemParams.GetAttribute(attributeId);
-            int attribute = this.GetAttribute(attributeId);
-            string arg = num == attribute ? "white" : ((num > attribute) ? "red" : "green");
-            attributes.Add(string.Format("%{0}%: [{1}]{2}[-]", attributeId, arg, attribute));
+            ItemParams equipped = Enumerable.Select<MemoItem, ItemParams>(Profile.Instance.Equipped, (MemoItem i) => Database.Items.Get(i)).SingleOrDefault((ItemParams i) => i.Type == this.Type);
+            int equippedValue = (equipped == null) ? 0 : equipped.GetAttribute(attributeId);
+            int value = this.GetAttribute(attributeId);
+            string color = equippedValue == value ? "white" : ((equippedValue > value) ? "red" : "green");
+            lines.Add(string.Format("%{0}%: [{1}]{2}[-]", attributeId, color, value));
         }
 
-        private void CompareDamage(ref List<string> attributes)
+        private void CompareDamage(ref List<string> lines)
         {
-            ItemParams itemParams = Enumerable.Select<MemoItem, ItemParams>(Profile.Instance.Equipped, (MemoItem i) => Database.Items.Get(i)).SingleOrDefault((ItemParams i) => i.Type == this.Type);
-            int num = (itemParams == null) ? 0 : itemParams.GetAttribute(AttributeId.DamageMin);
-            int num2 = (itemParams == null) ? 0 : itemParams.GetAttribute(AttributeId.DamageMax);
-            int num3 = num + num2;
-            int attribute = this.GetAttribute(AttributeId.DamageMin);
-            int attribute2 = this.GetAttribute(AttributeId.DamageMax);
-            int num4 = attribute + attribute2;
-            string arg = num3 == num4 ? "white" : ((num3 > num4) ? "red" : "green");
-            attributes.Add(string.Format("%Damage%: [{0}]{1}-{2}[-]", arg, attribute, attribute2));
+            ItemParams equipped = Enumerable.Select<MemoItem, ItemParams>(Profile.Instance.Equipped, (MemoItem i) => Database.Items.Get(i)).SingleOrDefault((ItemParams i) => i.Type == this.Type);
+            int equippedMin = (equipped == null) ? 0 : equipped.GetAttribute(AttributeId.DamageMin);
+            int equippedMax = (equipped == null) ? 0 : equipped.GetAttribute(AttributeId.DamageMax);
+            int equippedSum = equippedMin + equippedMax;
+            int min = this.GetAttribute(AttributeId.DamageMin);
+            int max = this.GetAttribute(AttributeId.DamageMax);
+            int sum = min + max;
+            string color = equippedSum == sum ? "white" : ((equippedSum > sum) ? "red" : "green");
+            lines.Add(string.Format("%Damage%: [{0}]{1}-{2}[-]", color, min, max));
         }
     }
 }

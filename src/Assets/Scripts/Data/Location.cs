@@ -28,37 +28,37 @@ namespace Assets.Scripts.Data
 
         public string RewardToString()
         {
-            List<string> list = new List<string>();
+            List<string> rewards = new List<string>();
             if (this.RewardItems != null)
             {
-                foreach (LocationReward current in this.RewardItems)
+                foreach (LocationReward reward in this.RewardItems)
                 {
-                    list.Add(string.Format("{0} ({1}%)", Database.Items.Get(current.Id, 0).Name, current.Chance));
+                    rewards.Add(string.Format("{0} ({1}%)", Database.Items.Get(reward.Id, 0).Name, reward.Chance));
                 }
             }
-            return string.Join(", ", list.ToArray());
+            return string.Join(", ", rewards.ToArray());
         }
 
         public int CalcGold()
         {
-            int num = 0;
-            foreach (LocationEnemy current in this.MainEnemies)
+            int exp = 0;
+            foreach (LocationEnemy enemy in this.MainEnemies)
             {
-                num += Database.Enemies.GetParams(current.Id, (current.LevelMin + current.LevelMax) / 2).Exp;
+                exp += Database.Enemies.GetParams(enemy.Id, (enemy.LevelMin + enemy.LevelMax) / 2).Exp;
             }
             if (this.Boss.Enemy != null)
             {
-                num += Database.Enemies.GetParams(this.Boss.Id, (this.Boss.LevelMin + this.Boss.LevelMax) / 2).Exp;
+                exp += Database.Enemies.GetParams(this.Boss.Id, (this.Boss.LevelMin + this.Boss.LevelMax) / 2).Exp;
             }
 
-            foreach (EnemyGang current2 in this.EnemyGangs)
+            foreach (EnemyGang gang in this.EnemyGangs)
             {
-                for (int i = 0; i < current2.Enemies.Count; i++)
+                for (int i = 0; i < gang.Enemies.Count; i++)
                 {
-                    num += Database.Enemies.GetParams(current2.Enemies[i].EnemyParams.Id, current2.Levels[i]).Exp;
+                    exp += Database.Enemies.GetParams(gang.Enemies[i].EnemyParams.Id, gang.Levels[i]).Exp;
                 }
             }
-            int result = num * this.EnemyCount / 1000;
+            int result = exp * this.EnemyCount / 1000;
             return result;
         }
 

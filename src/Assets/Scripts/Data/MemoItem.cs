@@ -38,11 +38,11 @@ namespace Assets.Scripts.Data
 
         public JSONNode ToJson()
         {
-            JSONClass jSONClass = new JSONClass();
-            jSONClass.Add("Id", Convert.ToString(this.Id));
-            jSONClass.Add("Mod", this.Mod.ToJson());
-            jSONClass.Add("Count", this.Count.ToJson());
-            return jSONClass;
+            JSONClass json = new JSONClass();
+            json.Add("Id", Convert.ToString(this.Id));
+            json.Add("Mod", this.Mod.ToJson());
+            json.Add("Count", this.Count.ToJson());
+            return json;
         }
 
         public static MemoItem FromJson(JSONNode json)

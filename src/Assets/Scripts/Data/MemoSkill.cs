@@ -23,10 +23,10 @@ namespace Assets.Scripts.Data
 
         public JSONNode ToJson()
         {
-            JSONClass jSONClass = new JSONClass();
-            jSONClass.Add("Id", this.Id);
-            jSONClass.Add("Level", this.Level.ToJson());
-            return jSONClass;
+            JSONClass json = new JSONClass();
+            json.Add("Id", this.Id);
+            json.Add("Level", this.Level.ToJson());
+            return json;
         }
 
         public static MemoSkill FromJson(JSONNode json)
