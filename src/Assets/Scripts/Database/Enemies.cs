@@ -57,12 +57,12 @@ namespace Assets.Scripts.Database
             enemyParams.Exp = Enemies.IncByLevel(enemyParams.Exp, level, 0.2, 1);
             enemyParams.GoldMin = Enemies.IncByLevel(enemyParams.GoldMin, level, 0.3, 0);
             enemyParams.GoldMax = Enemies.IncByLevel(enemyParams.GoldMax, level, 0.3, 0);
-            foreach (EnemyAttribute current in enemyParams.Attributes)
+            foreach (EnemyAttribute attribute in enemyParams.Attributes)
             {
-                EnemyAttributeId id2 = current.Id;
-                if (id2 != EnemyAttributeId.Blocking && id2 != EnemyAttributeId.CriticalChance && id2 != EnemyAttributeId.Evasion)
+                EnemyAttributeId attributeId = attribute.Id;
+                if (attributeId != EnemyAttributeId.Blocking && attributeId != EnemyAttributeId.CriticalChance && attributeId != EnemyAttributeId.Evasion)
                 {
-                    current.Value = Enemies.IncByLevel(current.Value, level, 0.15, 0);
+                    attribute.Value = Enemies.IncByLevel(attribute.Value, level, 0.15, 0);
                 }
             }
             return enemyParams;

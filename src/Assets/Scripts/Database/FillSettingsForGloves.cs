@@ -13,9 +13,9 @@ namespace Assets.Scripts.Database
 
         public void Start()
         {
-            foreach (AnimationFill current in this.Fill)
+            foreach (AnimationFill fill in this.Fill)
             {
-                FillSettingsForGloves.Dict.Add(current.Action, current);
+                FillSettingsForGloves.Dict.Add(fill.Action, fill);
             }
         }
 

@@ -46,17 +46,17 @@ namespace Assets.Scripts.Database
 
         public static List<string> GetAllActions()
         {
-            List<string> list = new List<string>();
-            foreach (AnimationParamsCommon current in Dict.Values.Union(DictDummy.Values))
+            List<string> actions = new List<string>();
+            foreach (AnimationParamsCommon animationParams in Dict.Values.Union(DictDummy.Values))
             {
-                list.Add(current.StandAction);
-                list.Add(current.MoveAction);
-                list.Add(current.AttackAction);
-                list.Add(current.AttackHitAction);
-                list.Add(current.DeathAction);
+                actions.Add(animationParams.StandAction);
+                actions.Add(animationParams.MoveAction);
+                actions.Add(animationParams.AttackAction);
+                actions.Add(animationParams.AttackHitAction);
+                actions.Add(animationParams.DeathAction);
             }
-            list.RemoveAll((string i) => string.IsNullOrEmpty(i));
-            return list;
+            actions.RemoveAll((string i) => string.IsNullOrEmpty(i));
+            return actions;
         }
     }
 }
