@@ -52,8 +52,7 @@ namespace Assets.Scripts.Data
             modifiable.Add(AttributeId.DamageMax);
             modifiable.Add(AttributeId.Protection);
             modifiable.Add(AttributeId.ShieldBlock);
-            List<AttributeId> list2 = modifiable;
-            if (this.Mod != 0 && list2.Contains(id))
+            if (this.Mod != 0 && modifiable.Contains(id))
             {
                 float modBonus = 0f;
                 if (this.Mod == -2)

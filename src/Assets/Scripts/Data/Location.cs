@@ -58,8 +58,7 @@ namespace Assets.Scripts.Data
                     exp += Database.Enemies.GetParams(gang.Enemies[i].EnemyParams.Id, gang.Levels[i]).Exp;
                 }
             }
-            int result = exp * this.EnemyCount / 1000;
-            return result;
+            return exp * this.EnemyCount / 1000;
         }
 
         public int CalcGemChance()

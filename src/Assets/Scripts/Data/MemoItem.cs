@@ -47,13 +47,12 @@ namespace Assets.Scripts.Data
 
         public static MemoItem FromJson(JSONNode json)
         {
-            MemoItem result = new MemoItem
+            return new MemoItem
             {
                 Id = json["Id"],
                 Mod = ProtectedValue.FromJson(json["Mod"]),
                 Count = ProtectedValue.FromJson(json["Count"])
             };
-            return result;
         }
     }
 }

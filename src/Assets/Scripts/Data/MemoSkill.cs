@@ -31,12 +31,11 @@ namespace Assets.Scripts.Data
 
         public static MemoSkill FromJson(JSONNode json)
         {
-            MemoSkill result = new MemoSkill
+            return new MemoSkill
             {
                 Id = json["Id"],
                 Level = ProtectedValue.FromJson(json["Level"])
             };
-            return result;
         }
     }
 }

@@ -15,10 +15,9 @@ namespace Assets.Scripts.Database
         public void Start()
         {
             EnemyParamsContainer[] componentsInChildren = base.GetComponentsInChildren<EnemyParamsContainer>();
-            EnemyParamsContainer[] array = componentsInChildren;
-            for (int i = 0; i < array.Length; i++)
+            for (int i = 0; i < componentsInChildren.Length; i++)
             {
-                EnemyParamsContainer enemyParamsContainer = array[i];
+                EnemyParamsContainer enemyParamsContainer = componentsInChildren[i];
                 EnemyParams enemyParams = enemyParamsContainer.EnemyParams;
                 enemyParams.Id = enemyParamsContainer.name;
                 if (enemyParams.AnimationParams.Path == "Auto")

@@ -17,10 +17,9 @@ namespace Assets.Scripts.Database
         public void Awake()
         {
             AnimationParamsContainer[] componentsInChildren = base.GetComponentsInChildren<AnimationParamsContainer>();
-            AnimationParamsContainer[] array = componentsInChildren;
-            for (int i = 0; i < array.Length; i++)
+            for (int i = 0; i < componentsInChildren.Length; i++)
             {
-                AnimationParamsContainer animationParamsContainer = array[i];
+                AnimationParamsContainer animationParamsContainer = componentsInChildren[i];
                 if (animationParamsContainer.name.Contains("Dummy"))
                 {
                     HumanAnimations.DictDummy.Add(animationParamsContainer.Tags, animationParamsContainer.Params);
@@ -34,14 +33,12 @@ namespace Assets.Scripts.Database
 
         public static AnimationParamsCommon Get(List<ItemTag> tags)
         {
-            AnimationParamsCommon result = (tags != null) ? Dict.Single((KeyValuePair<List<ItemTag>, AnimationParamsCommon> i) => tags.All((ItemTag t) => i.Key.Contains(t))).Value : Dict.Single((KeyValuePair<List<ItemTag>, AnimationParamsCommon> i) => i.Key.Count == 0).Value;
-            return result;
+            return (tags != null) ? Dict.Single((KeyValuePair<List<ItemTag>, AnimationParamsCommon> i) => tags.All((ItemTag t) => i.Key.Contains(t))).Value : Dict.Single((KeyValuePair<List<ItemTag>, AnimationParamsCommon> i) => i.Key.Count == 0).Value;
         }
 
         public static AnimationParamsCommon GetDummy(List<ItemTag> tags)
         {
-            AnimationParamsCommon result = (tags != null) ? DictDummy.Single((KeyValuePair<List<ItemTag>, AnimationParamsCommon> i) => tags.All((ItemTag t) => i.Key.Contains(t))).Value : DictDummy.Single((KeyValuePair<List<ItemTag>, AnimationParamsCommon> i) => i.Key.Count == 0).Value;
-            return result;
+            return (tags != null) ? DictDummy.Single((KeyValuePair<List<ItemTag>, AnimationParamsCommon> i) => tags.All((ItemTag t) => i.Key.Contains(t))).Value : DictDummy.Single((KeyValuePair<List<ItemTag>, AnimationParamsCommon> i) => i.Key.Count == 0).Value;
         }
 
         public static List<string> GetAllActions()
