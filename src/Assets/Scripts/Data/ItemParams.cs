@@ -71,7 +71,7 @@ namespace Assets.Scripts.Data
                 {
                     modBonus = 0.35f;
                 }
-                value = (int)Math.Round((double)((float)value * (1f + modBonus)));
+                value = (int)Math.Round(value * (1f + modBonus));
             }
 
             return value;
@@ -130,19 +130,19 @@ namespace Assets.Scripts.Data
                                         format = "%{0}%: {1}%";
                                         break;
                                     case AttributeId.ReqConstitution:
-                                        format = ((heroCharacteristics.Constitution < (ProtectedValue)attribute.Value) ? "%{0}%: [red]{1}[-]" : "%{0}%: {1}");
+                                        format = ((heroCharacteristics.Constitution < attribute.Value) ? "%{0}%: [red]{1}[-]" : "%{0}%: {1}");
                                         break;
                                     case AttributeId.ReqConcentration:
-                                        format = ((heroCharacteristics.Concentration < (ProtectedValue)attribute.Value) ? "%{0}%: [red]{1}[-]" : "%{0}%: {1}");
+                                        format = ((heroCharacteristics.Concentration < attribute.Value) ? "%{0}%: [red]{1}[-]" : "%{0}%: {1}");
                                         break;
                                     case AttributeId.ReqStrength:
-                                        format = ((heroCharacteristics.Strength < (ProtectedValue)attribute.Value) ? "%{0}%: [red]{1}[-]" : "%{0}%: {1}");
+                                        format = ((heroCharacteristics.Strength < attribute.Value) ? "%{0}%: [red]{1}[-]" : "%{0}%: {1}");
                                         break;
                                     case AttributeId.ReqDexterity:
-                                        format = ((heroCharacteristics.Dexterity < (ProtectedValue)attribute.Value) ? "%{0}%: [red]{1}[-]" : "%{0}%: {1}");
+                                        format = ((heroCharacteristics.Dexterity < attribute.Value) ? "%{0}%: [red]{1}[-]" : "%{0}%: {1}");
                                         break;
                                     case AttributeId.ReqIntelligence:
-                                        format = ((heroCharacteristics.Intelligence < (ProtectedValue)attribute.Value) ? "%{0}%: [red]{1}[-]" : "%{0}%: {1}");
+                                        format = ((heroCharacteristics.Intelligence < attribute.Value) ? "%{0}%: [red]{1}[-]" : "%{0}%: {1}");
                                         break;
                                     case AttributeId.GemPrice:
                                         continue;

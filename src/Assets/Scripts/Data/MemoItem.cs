@@ -39,7 +39,7 @@ namespace Assets.Scripts.Data
         public JSONNode ToJson()
         {
             JSONClass json = new JSONClass();
-            json.Add("Id", Convert.ToString(this.Id));
+            json.Add("Id", this.Id);
             json.Add("Mod", this.Mod.ToJson());
             json.Add("Count", this.Count.ToJson());
             return json;

@@ -43,10 +43,10 @@ namespace Assets.Scripts.Database
                     enemyParams.Exp += (int)(10f * (enemyParams.AttackMin + enemyParams.AttackMax) / enemyParams.AttackDelay);
                     if (enemyParams.Range > 0)
                     {
-                        enemyParams.Exp += (int)((float)1 * enemyParams.Exp);
+                        enemyParams.Exp += (int)(1f * enemyParams.Exp);
                     }
                 }
-                enemyParams.Exp += (int)((float)0 * (float)enemyParams.Exp * (float)enemyParams.Attributes.Count);
+                enemyParams.Exp += (int)(0f * enemyParams.Exp * enemyParams.Attributes.Count);
             }
             enemyParams.Level = level;
             enemyParams.Health = Enemies.IncByLevel(enemyParams.Health, level, 0.2, 1);
@@ -69,7 +69,7 @@ namespace Assets.Scripts.Database
 
         private static int IncByLevel(int value, int level, double inc, int demicals = 0)
         {
-            value = (int)((double)value * Math.Pow(1.0 + inc, (double)(level - 1)));
+            value = (int)(value * Math.Pow(1.0 + inc, level - 1));
             return Extensions.ZeroRound(value, demicals);
         }
     }
