@@ -6,7 +6,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Jobs 24-25: the ads bonus, and the simulator
+    /// The ads bonus, and the simulator
     /// </summary>
     public class AdsSimulatorJobsTests
     {

@@ -5,7 +5,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Jobs 10-13 and 16: the battle
+    /// The battle
     /// </summary>
     public class BattleJobsTests
     {

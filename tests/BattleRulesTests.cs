@@ -14,7 +14,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The rules the battle jobs rest on, played on the host's scene
+    /// The rules of the battle, played on the host's scene
     /// </summary>
     [Collection("Scene")]
     public class BattleRulesTests

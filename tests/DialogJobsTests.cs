@@ -4,7 +4,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Jobs 17-18: dialogs, and the Bum's request
+    /// Dialogs, and the Bum's request
     /// </summary>
     public class DialogJobsTests
     {

@@ -4,7 +4,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Jobs 19-21: shop, inventory, characteristics
+    /// Shop, inventory, characteristics
     /// </summary>
     public class ItemJobsTests
     {

@@ -3,7 +3,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Jobs 7-9: the map, the game shop button, the loading screen
+    /// The map, the game shop button, the loading screen
     /// </summary>
     public class MapJobsTests
     {

@@ -4,7 +4,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Jobs 1-6: new game, continue, load hero, saves, settings, navigation
+    /// New game, continue, load hero, saves, settings, navigation
     /// </summary>
     public class MenuJobsTests
     {

@@ -3,7 +3,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Jobs 14-15: skills in battle, by pattern and by button
+    /// Skills in battle, by pattern and by button
     /// </summary>
     public class SkillJobsTests
     {

@@ -4,7 +4,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Jobs 22-23: the skill tree, trials and professions
+    /// The skill tree, trials and professions
     /// </summary>
     public class SkillTreeJobsTests
     {
