@@ -145,8 +145,8 @@ public class Transform : Component, IEnumerable
 {
     internal Transform _parent;
     internal readonly List<Transform> _children = new();
-    internal Vector3 _lp, _ls = Vector3.one;
-    internal Quaternion _lr = Quaternion.identity;
+    internal Vector3 _localPosition, _localScale = Vector3.one;
+    internal Quaternion _localRotation = Quaternion.identity;
 
     internal Transform() { }
 
@@ -162,15 +162,15 @@ public class Transform : Component, IEnumerable
         for (var a = p; a != null; a = a._parent)
             if (a == this) throw new InvalidOperationException("Cannot parent a transform to its own child.");
         bool was = gameObject.activeInHierarchy;
-        Vector3 wp = position, ws = lossyScale;
-        Quaternion wr = rotation;
+        Vector3 worldPosition = position, worldScale = lossyScale;
+        Quaternion worldRotation = rotation;
         Link(p);
         if (worldPositionStays)
         {
-            position = wp;
-            rotation = wr;
-            var ps = p == null ? Vector3.one : p.lossyScale;
-            _ls = new Vector3(Div(ws.x, ps.x), Div(ws.y, ps.y), Div(ws.z, ps.z));
+            position = worldPosition;
+            rotation = worldRotation;
+            var parentScale = p == null ? Vector3.one : p.lossyScale;
+            _localScale = new Vector3(Div(worldScale.x, parentScale.x), Div(worldScale.y, parentScale.y), Div(worldScale.z, parentScale.z));
         }
         if (_destroyed || was == gameObject.activeInHierarchy) return;
         if (!was) EngineLoop.ActivateTree(gameObject); else EngineLoop.DeactivateTree(gameObject);
@@ -185,36 +185,36 @@ public class Transform : Component, IEnumerable
 
     static float Div(float a, float b) => b == 0 ? 0 : a / b;
 
-    public Vector3 localPosition { get => _lp; set => _lp = value; }
-    public Quaternion localRotation { get => _lr; set => _lr = value; }
-    public Vector3 localScale { get => _ls; set => _ls = value; }
+    public Vector3 localPosition { get => _localPosition; set => _localPosition = value; }
+    public Quaternion localRotation { get => _localRotation; set => _localRotation = value; }
+    public Vector3 localScale { get => _localScale; set => _localScale = value; }
     public Vector3 position
     {
-        get => _parent == null ? _lp : _parent.TransformPoint(_lp);
-        set => _lp = _parent == null ? value : _parent.InverseTransformPoint(value);
+        get => _parent == null ? _localPosition : _parent.TransformPoint(_localPosition);
+        set => _localPosition = _parent == null ? value : _parent.InverseTransformPoint(value);
     }
     public Quaternion rotation
     {
-        get => _parent == null ? _lr : _parent.rotation * _lr;
-        set => _lr = _parent == null ? value : Quaternion.Inv(_parent.rotation) * value;
+        get => _parent == null ? _localRotation : _parent.rotation * _localRotation;
+        set => _localRotation = _parent == null ? value : Quaternion.Inv(_parent.rotation) * value;
     }
     public Vector3 lossyScale
     {
-        get { var p = _parent == null ? Vector3.one : _parent.lossyScale; return new Vector3(p.x * _ls.x, p.y * _ls.y, p.z * _ls.z); }
+        get { var p = _parent == null ? Vector3.one : _parent.lossyScale; return new Vector3(p.x * _localScale.x, p.y * _localScale.y, p.z * _localScale.z); }
     }
 
-    public void Rotate(float x, float y, float z) => _lr = _lr * Quaternion.Euler(x, y, z);
+    public void Rotate(float x, float y, float z) => _localRotation = _localRotation * Quaternion.Euler(x, y, z);
 
     public Vector3 TransformPoint(Vector3 p)
     {
-        var v = _lp + _lr * new Vector3(p.x * _ls.x, p.y * _ls.y, p.z * _ls.z);
+        var v = _localPosition + _localRotation * new Vector3(p.x * _localScale.x, p.y * _localScale.y, p.z * _localScale.z);
         return _parent == null ? v : _parent.TransformPoint(v);
     }
 
     public Vector3 InverseTransformPoint(Vector3 p)
     {
-        var v = Quaternion.Inv(_lr) * ((_parent == null ? p : _parent.InverseTransformPoint(p)) - _lp);
-        return new Vector3(Div(v.x, _ls.x), Div(v.y, _ls.y), Div(v.z, _ls.z));
+        var v = Quaternion.Inv(_localRotation) * ((_parent == null ? p : _parent.InverseTransformPoint(p)) - _localPosition);
+        return new Vector3(Div(v.x, _localScale.x), Div(v.y, _localScale.y), Div(v.z, _localScale.z));
     }
 }
 
@@ -411,17 +411,17 @@ public static class EngineLoop
     static GameObject CloneTree(GameObject src, Dictionary<Object, Object> map)
     {
         var g = new GameObject(src.name, false) { _active = src._active };
-        Transform st = src.transform, t = g.transform;
+        Transform srcTransform = src.transform, t = g.transform;
         map[src] = g;
-        map[st] = t;
-        (t._lp, t._lr, t._ls) = (st._lp, st._lr, st._ls);
+        map[srcTransform] = t;
+        (t._localPosition, t._localRotation, t._localScale) = (srcTransform._localPosition, srcTransform._localRotation, srcTransform._localScale);
         foreach (var c in src._comps)
             if (c is not Transform) { var n = (Component)Activator.CreateInstance(c.GetType(), true); g.Attach(n); map[c] = n; }
-        foreach (var ch in st._children)
+        foreach (var ch in srcTransform._children)
         {
-            var cg = CloneTree(ch.gameObject, map);
-            cg.transform._parent = t;
-            t._children.Add(cg.transform);
+            var childClone = CloneTree(ch.gameObject, map);
+            childClone.transform._parent = t;
+            t._children.Add(childClone.transform);
         }
         return g;
     }
@@ -429,11 +429,11 @@ public static class EngineLoop
     static object New(Type t) => t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) != null
         ? Activator.CreateInstance(t, true) : RuntimeHelpers.GetUninitializedObject(t);
 
-    static bool SerClass(Type t) => t.IsClass && !t.IsAbstract && t.IsDefined(typeof(SerializableAttribute), false)
+    static bool SerializableClass(Type t) => t.IsClass && !t.IsAbstract && t.IsDefined(typeof(SerializableAttribute), false)
         && !typeof(Delegate).IsAssignableFrom(t) && !typeof(Object).IsAssignableFrom(t) && !(t.Namespace ?? "").StartsWith("System");
 
     static bool Copyable(Type t) =>
-        t.IsValueType || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || SerClass(t)
+        t.IsValueType || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || SerializableClass(t)
         || (t.IsArray && t.GetArrayRank() == 1 && Copyable(t.GetElementType()))
         || (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) && Copyable(t.GetGenericArguments()[0]));
 
@@ -460,17 +460,17 @@ public static class EngineLoop
         if (depth > 10) return null;
         if (v is Array a)
         {
-            var et = t.GetElementType();
-            var na = Array.CreateInstance(et, a.Length);
-            for (int i = 0; i < a.Length; i++) na.SetValue(Copy(a.GetValue(i), et, map, depth + 1), i);
-            return na;
+            var elementType = t.GetElementType();
+            var newArray = Array.CreateInstance(elementType, a.Length);
+            for (int i = 0; i < a.Length; i++) newArray.SetValue(Copy(a.GetValue(i), elementType, map, depth + 1), i);
+            return newArray;
         }
         if (v is IList l)
         {
-            var et = t.GetGenericArguments()[0];
-            var nl = (IList)Activator.CreateInstance(t);
-            foreach (var e in l) nl.Add(Copy(e, et, map, depth + 1));
-            return nl;
+            var elementType = t.GetGenericArguments()[0];
+            var newList = (IList)Activator.CreateInstance(t);
+            foreach (var e in l) newList.Add(Copy(e, elementType, map, depth + 1));
+            return newList;
         }
         var n = New(v.GetType());
         CopyFields(v, n, map, depth + 1);
