@@ -30,7 +30,7 @@ public struct Vector2
 
     public override bool Equals(object o) => o is Vector2 v && x == v.x && y == v.y;
     public override int GetHashCode() => HashCode.Combine(x, y);
-    public override string ToString() => $"({F.S(x)}, {F.S(y)})";
+    public override string ToString() => $"({Invariant.Format(x)}, {Invariant.Format(y)})";
 }
 
 public struct Vector3
@@ -59,7 +59,7 @@ public struct Vector3
 
     public override bool Equals(object o) => o is Vector3 v && x == v.x && y == v.y && z == v.z;
     public override int GetHashCode() => HashCode.Combine(x, y, z);
-    public override string ToString() => $"({F.S(x)}, {F.S(y)}, {F.S(z)})";
+    public override string ToString() => $"({Invariant.Format(x)}, {Invariant.Format(y)}, {Invariant.Format(z)})";
 }
 
 public struct Quaternion
@@ -127,7 +127,7 @@ public struct Color
 
     public override bool Equals(object o) => o is Color c && c == this;
     public override int GetHashCode() => HashCode.Combine(r, g, b, a);
-    public override string ToString() => $"RGBA({F.S(r, "F3")}, {F.S(g, "F3")}, {F.S(b, "F3")}, {F.S(a, "F3")})";
+    public override string ToString() => $"RGBA({Invariant.Format(r, "F3")}, {Invariant.Format(g, "F3")}, {Invariant.Format(b, "F3")}, {Invariant.Format(a, "F3")})";
 }
 
 public struct Bounds
@@ -154,7 +154,7 @@ public static class Random
     public static float value => _rng.Next(1 << 24) / (float)(1 << 24);
 }
 
-static class F
+static class Invariant
 {
-    internal static string S(float f, string fmt = "F1") => f.ToString(fmt, CultureInfo.InvariantCulture);
+    internal static string Format(float f, string fmt = "F1") => f.ToString(fmt, CultureInfo.InvariantCulture);
 }
