@@ -54,8 +54,8 @@ public static class Input
         (_pos, _pressed) = (_next, _nextPressed);
         _down = _pressed && !was;
         _up = was && !_pressed;
-        TouchPhase? ph = _down ? TouchPhase.Began : _pressed ? (_pos != prev ? TouchPhase.Moved : TouchPhase.Stationary) : _up ? TouchPhase.Ended : null;
-        _touches = ph == null ? new Touch[0] : new[] { new Touch { position = _pos, phase = ph.Value } };
+        TouchPhase? phase = _down ? TouchPhase.Began : _pressed ? (_pos != prev ? TouchPhase.Moved : TouchPhase.Stationary) : _up ? TouchPhase.Ended : null;
+        _touches = phase == null ? new Touch[0] : new[] { new Touch { position = _pos, phase = phase.Value } };
     }
 
     public static bool GetMouseButtonDown(int button) => button == 0 && _down;
@@ -224,7 +224,7 @@ public static class PlayerPrefs
 
     public static string Folder { get => _folder; set { _folder = value; _store = null; } }
     static string FilePath => Path.Combine(Folder, "PlayerPrefs.json");
-    static Store S => _store ??= Read();
+    static Store Current => _store ??= Read();
 
     static Store Read()
     {
@@ -241,16 +241,16 @@ public static class PlayerPrefs
     public static void Save()
     {
         Directory.CreateDirectory(Folder);
-        File.WriteAllText(FilePath, JsonSerializer.Serialize(S, new JsonSerializerOptions { WriteIndented = true }));
+        File.WriteAllText(FilePath, JsonSerializer.Serialize(Current, new JsonSerializerOptions { WriteIndented = true }));
     }
 
-    static void Clear(string key) { S.Ints.Remove(key); S.Strings.Remove(key); }
+    static void Clear(string key) { Current.Ints.Remove(key); Current.Strings.Remove(key); }
 
-    public static int GetInt(string key, int defaultValue = 0) => S.Ints.TryGetValue(key, out var v) ? v : defaultValue;
-    public static string GetString(string key, string defaultValue = "") => S.Strings.TryGetValue(key, out var v) ? v : defaultValue;
-    public static void SetInt(string key, int value) { Clear(key); S.Ints[key] = value; }
-    public static void SetString(string key, string value) { Clear(key); S.Strings[key] = value; }
-    public static bool HasKey(string key) => S.Ints.ContainsKey(key) || S.Strings.ContainsKey(key);
+    public static int GetInt(string key, int defaultValue = 0) => Current.Ints.TryGetValue(key, out var v) ? v : defaultValue;
+    public static string GetString(string key, string defaultValue = "") => Current.Strings.TryGetValue(key, out var v) ? v : defaultValue;
+    public static void SetInt(string key, int value) { Clear(key); Current.Ints[key] = value; }
+    public static void SetString(string key, string value) { Clear(key); Current.Strings[key] = value; }
+    public static bool HasKey(string key) => Current.Ints.ContainsKey(key) || Current.Strings.ContainsKey(key);
 }
 
 public static class Application
