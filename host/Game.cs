@@ -341,11 +341,11 @@ namespace Host
                 var name = ButtonName(button);
                 var item = button as BagItemButton;
                 var caption = item != null ? (button.GetComponentInParent<Bag>() == null ? item.Item.Id : item.Item.Count > 1 ? "x" + item.Item.Count.Long : null) : button.Text == null ? null : button.Text.text;
-                var level = node.GetComponent<SkillButton>();
+                var skillButton = node.GetComponent<SkillButton>();
 
                 text.Append($"  [{name}]");
                 text.Append(string.IsNullOrEmpty(caption) || caption == name ? string.Empty : " " + Flat(caption));
-                text.Append(level == null || level.Level.text == null ? string.Empty : " " + level.Level.text);
+                text.Append(skillButton == null || skillButton.Level.text == null ? string.Empty : " " + skillButton.Level.text);
                 text.Append(item == null && node.GetComponent<UITexture>()?.mainTexture != null ? " " + node.GetComponent<UITexture>().mainTexture.name : string.Empty);
                 text.Append(node.GetComponent<PathNode>()?.From == null ? string.Empty : " (path from " + node.GetComponent<PathNode>().From.name + ")");
                 text.Append(!button.Enabled ? " (disabled)" : string.Empty);
