@@ -92,14 +92,14 @@ public sealed class GameObject : Object
         foreach (var c in _comps.ToArray()) if (c is MonoBehaviour m && !m._destroyed) EngineLoop.Send(m, methodName, value);
     }
 
-    IEnumerable<T> Below<T>(bool inc) =>
-        inc || activeInHierarchy ? Tree(inc).SelectMany(g => g._comps).OfType<T>() : Enumerable.Empty<T>();
+    IEnumerable<T> Below<T>(bool includeInactive) =>
+        includeInactive || activeInHierarchy ? Tree(includeInactive).SelectMany(g => g._comps).OfType<T>() : Enumerable.Empty<T>();
 
-    internal IEnumerable<GameObject> Tree(bool inc)
+    internal IEnumerable<GameObject> Tree(bool includeInactive)
     {
         yield return this;
         foreach (var ch in transform._children)
-            if (inc || ch.gameObject._active) foreach (var g in ch.gameObject.Tree(inc)) yield return g;
+            if (includeInactive || ch.gameObject._active) foreach (var g in ch.gameObject.Tree(includeInactive)) yield return g;
     }
 }
 
