@@ -13,7 +13,7 @@ namespace Assets.Scripts.Common
 
 		public static HeroParams GetHeroParams()
 		{
-			var characteristics = GetHeroСharacteristics();
+			var characteristics = GetHeroCharacteristics();
 			var items = GetEquippedItems();
 			var weapon = items.SingleOrDefault(i => i.Type == ItemType.Weapon);
 			var tags = weapon == null ? new List<ItemTag>() : weapon.Tags;
@@ -81,7 +81,7 @@ namespace Assets.Scripts.Common
 			};
 		}
 
-		public static HeroCharacteristics GetHeroСharacteristics()
+		public static HeroCharacteristics GetHeroCharacteristics()
 		{
 			var characteristics = Profile.Instance.Characteristics;
 			var items = GetEquippedItems();

@@ -107,7 +107,7 @@ namespace Assets.Scripts.Data
                             else
                             {
                                 string format;
-                                HeroCharacteristics heroCharacteristics = Calculator.GetHeroСharacteristics();
+                                HeroCharacteristics heroCharacteristics = Calculator.GetHeroCharacteristics();
                                 switch (attribute.Id)
                                 {
                                     case AttributeId.DamageMax:

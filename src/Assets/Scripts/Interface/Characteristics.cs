@@ -77,7 +77,7 @@ namespace Assets.Scripts.Interface
         {
           HeroStatus.Refresh();
 
-          var heroCharacteristics = Calculator.GetHeroСharacteristics();
+          var heroCharacteristics = Calculator.GetHeroCharacteristics();
           
           Consitution.SetText((float) heroCharacteristics.Constitution.Int);
           Stamina.SetText((float) heroCharacteristics.Concentration.Int);

@@ -145,7 +145,7 @@ namespace Assets.Scripts.Interface
         }
         else if (isSelectedItemInBag)
         {
-          var heroCharacteristics = Calculator.GetHeroСharacteristics();
+          var heroCharacteristics = Calculator.GetHeroCharacteristics();
           
           if (selectedParams.GetAttribute(AttributeId.ReqConstitution) > heroCharacteristics.Constitution ||
               selectedParams.GetAttribute(AttributeId.ReqConcentration) > heroCharacteristics.Concentration ||
