@@ -18,7 +18,7 @@ namespace Assets.Scripts.Interface
       Equipment.Initialize(ref Profile.Instance.Equipped);
       PlayerBag.Initialize(ref Profile.Instance.Items);
       
-      Stop();
+      ClearSelection();
 
       Equipment.Refresh();
       PlayerBag.Refresh();
@@ -120,7 +120,7 @@ namespace Assets.Scripts.Interface
       MoveItem(SelectedItem, Equipment, PlayerBag);
       
       HeroStatus.Refresh();
-      Stop();
+      ClearSelection();
       Dummy.Initialize();
       
       SingleScript<AudioPlayer>.Instance.PlayEffect(SingleScript<AudioPlayer>.Instance.InventoryActions);

@@ -45,7 +45,7 @@ namespace Assets.Scripts.Interface
         
         if (!auto)
         {
-          Stop();
+          ClearSelection();
         }
       }
 
@@ -54,7 +54,7 @@ namespace Assets.Scripts.Interface
       to.Refresh();
     }
 
-    protected void Stop()
+    protected void ClearSelection()
     {
       SelectedItem = null;
       Selection.SetActive(false);

@@ -25,7 +25,7 @@ namespace Assets.Scripts.Interface
 			ShopBag.Initialize(ref shopParams.Items);
 			PlayerBag.Initialize(ref Profile.Instance.Items);
 
-			Stop();
+			ClearSelection();
 			ShopName.SetLocalizedText("%Shops.{0}%", shopParams.Id);
 			ShopBag.Refresh();
 			PlayerBag.Refresh();
