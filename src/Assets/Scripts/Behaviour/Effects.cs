@@ -96,7 +96,7 @@ namespace Assets.Scripts.Behaviour
             mapleEffect.transform.parent = target.transform;
             if (rotate)
             {
-                mapleEffect.transform.transform.rotation = Quaternion.Euler(0, 0, CRandom.GetRandom(0, 360));
+                mapleEffect.transform.rotation = Quaternion.Euler(0, 0, CRandom.GetRandom(0, 360));
             }
         }
 
@@ -119,7 +119,7 @@ namespace Assets.Scripts.Behaviour
             mapleEffect.AnimateAndDestroy(action);
             mapleEffect.transform.position = target.Nodes[UIWidget.Pivot.Center] + new Vector2(CRandom.GetRandom(-10, 10), 0) / 100;
             mapleEffect.transform.localScale = Vector3.one * (critical ? 3 : 2);
-            mapleEffect.transform.transform.rotation = Quaternion.Euler(0, 0, CRandom.GetRandom(0, 360));
+            mapleEffect.transform.rotation = Quaternion.Euler(0, 0, CRandom.GetRandom(0, 360));
             mapleEffect.transform.parent = target.transform;
         }
 
