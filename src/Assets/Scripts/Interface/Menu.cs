@@ -1,5 +1,6 @@
 using System.Linq;
 using Assets.Scripts.Data;
+using Assets.Scripts.Enums;
 using UnityEngine;
 
 namespace Assets.Scripts.Interface
@@ -44,7 +45,7 @@ namespace Assets.Scripts.Interface
 		{
 			Profile.Load(9990);
 			
-			Profile.Instance.HeroId = 1;
+			Profile.Instance.HeroId = (int) HeroId.StoneHead;
 			Profile.Instance.Characteristics = new HeroCharacteristics
 			{
 				Constitution = 15,
